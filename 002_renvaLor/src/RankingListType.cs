@@ -1,0 +1,12 @@
+namespace renvaLor
+{
+	/// <summary>
+	/// Values start at 1, so zero matches no ranking scope.
+	/// </summary>
+	public enum RankingListType
+	{
+		global = 1,
+		local = 2,
+		friends = 3
+	}
+}

@@ -1,0 +1,12 @@
+namespace renvaLor
+{
+	/// <summary>
+	/// Values are implicitly 0, 1, 2; reordering members changes them.
+	/// </summary>
+	public enum SearchItemType
+	{
+		photo,
+		profile,
+		contest
+	}
+}
