@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 
+#if MELTATOR
+namespace MeltaTor
+#else
 namespace renvaLor
+#endif
 {
 	/// <summary>
 	/// Invite.
@@ -83,11 +87,13 @@ namespace renvaLor
 	/// </summary>
     public class InviteList : List<Invite>
     {
+#if !MELTATOR
 		/// <summary>
 		/// Gets or sets the contest.
 		/// </summary>
 		/// <value>The contest.</value>
         public Contest contest { get; set; }
+#endif
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="renvaLor.InviteList"/> class.

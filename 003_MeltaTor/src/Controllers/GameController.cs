@@ -140,7 +140,7 @@ namespace MeltaTor.Controllers
                         if (r.Read())
                         {
                             ChallengeLeaderName=r.GetString(3);
-                            Model.ChallengeTopScore=r.GetInt16(5);
+                            Model.ChallengeTopScore=r.GetInt32(5);
                         }
                     }
 
@@ -1294,7 +1294,7 @@ namespace MeltaTor.Controllers
         
         public void SaveFinishedGame()
         {
-            BLService.SaveFinishedGame(Model.GameType, Model.Score, Model.Moves, Model.Elapsed, Model.MovesWithAds, Model.AdsClicked, false,Model.GameSeed,Model.ChallengeID);
+            BLService.SaveFinishedGame(Model.GameType, Model.Score, Model.Moves, Model.Elapsed, Model.AdsClicked, Model.MovesWithAds, false,Model.GameSeed,Model.ChallengeID);
             Model.MovesWithAds = 0;
             Model.AdsClicked = 0;
         }
@@ -1305,7 +1305,7 @@ namespace MeltaTor.Controllers
         /// </summary>
         public int SaveAsNewChallenge()
         {
-            BLService.SaveFinishedGame(Model.GameType, Model.Score, Model.Moves, Model.Elapsed, Model.MovesWithAds, Model.AdsClicked, true,Model.GameSeed,Model.ChallengeID);
+            BLService.SaveFinishedGame(Model.GameType, Model.Score, Model.Moves, Model.Elapsed, Model.AdsClicked, Model.MovesWithAds, true,Model.GameSeed,Model.ChallengeID);
             Model.MovesWithAds = 0;
             Model.AdsClicked = 0;
             int id=0;
