@@ -5,7 +5,9 @@ namespace renvaLor
 		ranking,
 		recent,
 		random,
-		voteselection
+		voteselection,
+		// The newest photos first: the same list as recent.
+		New = recent
 	}
 
 	/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Android.App;
 using System.Collections.Generic;
 using System.Globalization;
 

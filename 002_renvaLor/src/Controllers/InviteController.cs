@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Mono.Data.Sqlite;
-using MonoDroid.Dialog;
 using MonoCross.Navigation;
 using MonoCross;
-using renvaLor.Utils;
 
 namespace renvaLor.Controllers
 {

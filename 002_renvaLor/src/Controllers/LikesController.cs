@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Mono.Data.Sqlite;
-using MonoDroid.Dialog;
 using MonoCross.Navigation;
 using MonoCross;
-using renvaLor.Utils;
 
 namespace renvaLor.Controllers
 {

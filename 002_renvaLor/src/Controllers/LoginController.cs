@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MonoCross.Navigation;
-using renvaLor.Utils;
 
 namespace renvaLor.Controllers
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.App;
-using Android.OS;
 using MonoCross.Navigation;
-using Android.Widget;
-using Android.Delegates;
-using MonoDroid.Dialog;
 using Mono.Data.Sqlite;
 using MonoCross;
-using renvaLor.Utils;
 
 namespace renvaLor.Controllers
 {

@@ -117,6 +117,7 @@ namespace renvaLor.Controllers
                                     Model.FileUID = reader.GetString(4);
                                     Model.FileType = reader.GetString(5);
                                     Model.Username = reader.GetString(6);
+                                    Model.AccountID = reader.GetInt32(10);
                                     if (Model.CanVote)
                                         BLService.RegisterPhotoViewing(Model.ID);
                                 }

@@ -2,17 +2,9 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Data;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
-using Android.Graphics;
-using Android.Media;
 using System.Text;
-using Android.Database;
 
 
 using renvaLor;

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
 
-using Android.Graphics;
 
 namespace renvaLor.Controllers
 {

@@ -1,13 +1,7 @@
 using System.Collections.Generic;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
 
-using Android.Graphics;
 
 namespace renvaLor.Controllers
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
 
-using Android.Graphics;
 
 namespace renvaLor.Controllers
 {
@@ -127,7 +121,7 @@ namespace renvaLor.Controllers
 			{
 				// Errors are reported rather than thrown, so the screen can still show a blank
 				// region.
-				Utility.SendErrorReport("GetFeedCount exception: "+ex.Message);
+				Utility.SendErrorReport("GetRegionName exception: "+ex.Message);
 			}
 			
 			return(result);

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 
 using MonoCross.Navigation;
 
 using Mono.Data.Sqlite;
 
-using Android.Graphics;
 
 using System.Text;
 

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.OS;
-using Android.Views;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
 

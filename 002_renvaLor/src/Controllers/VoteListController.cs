@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using renvaLor;
-using renvaLorMD;
 using MonoCross.Navigation;
 using Mono.Data.Sqlite;
 
