@@ -1,9 +1,13 @@
 using System;
 
+#if MELTATOR
+namespace MeltaTor
+#else
 namespace renvaLor
+#endif
 {
 	/// <summary>
-	/// Logging used by the core. The Android layer posts error reports itself (MainReceiver.SendErrorReport).
+	/// Logging used by the cores of both apps. The Android layer posts error reports itself (MainReceiver.SendErrorReport).
 	/// </summary>
 	public static class Utility
 	{

@@ -77,21 +77,4 @@ namespace MeltaTor
 	public class SimpleLoginData
 	{
 	}
-
-	public static class Utility
-	{
-		/// <summary>
-		/// Writes a time-stamped line to the console log. Called from catch blocks, so it never throws.
-		/// </summary>
-		public static void AddToTextLog(string text)
-		{
-			try
-			{
-				Console.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + text);
-			}
-			catch
-			{
-			}
-		}
-	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MonoCross.Navigation;
+#if MELTATOR
 using Sharpen;
 
 namespace MeltaTor
@@ -430,8 +431,13 @@ namespace Sharpen {
 			}
 		}
 }
+#endif
 	
+#if MELTATOR
 namespace MeltaTor
+#else
+namespace renvaLor
+#endif
 {
 
 	/// <summary>

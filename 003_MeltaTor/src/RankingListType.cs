@@ -13,5 +13,7 @@ namespace MeltaTor
         /// Local ranking list type.
         /// </summary>
         local = 2,
+        me = global,
+        garrison = local,
     }
 }
