@@ -45,14 +45,14 @@ namespace renvaLor
 		public void PostData(Messages.DataRequest request)
 		{
 			StringBuilder form = new StringBuilder();
-			form.Append("code=").Append(Uri.EscapeDataString(request.code ?? ""));
-			form.Append("&language=").Append(Uri.EscapeDataString(request.language ?? ""));
-			form.Append("&accountId=").Append(Uri.EscapeDataString(request.accountId ?? ""));
-			form.Append("&payload=").Append(Uri.EscapeDataString(request.payload ?? ""));
+			form.Append("code=").Append(WebUtility.UrlEncode(request.code ?? ""));
+			form.Append("&language=").Append(WebUtility.UrlEncode(request.language ?? ""));
+			form.Append("&accountId=").Append(WebUtility.UrlEncode(request.accountId ?? ""));
+			form.Append("&payload=").Append(WebUtility.UrlEncode(request.payload ?? ""));
 			if (!string.IsNullOrEmpty(request.imagePath))
 			{
-				form.Append("&imageName=").Append(Uri.EscapeDataString(Path.GetFileName(request.imagePath)));
-				form.Append("&image=").Append(Uri.EscapeDataString(Convert.ToBase64String(File.ReadAllBytes(request.imagePath))));
+				form.Append("&imageName=").Append(WebUtility.UrlEncode(Path.GetFileName(request.imagePath)));
+				form.Append("&image=").Append(WebUtility.UrlEncode(Convert.ToBase64String(File.ReadAllBytes(request.imagePath))));
 			}
 			byte[] body = Encoding.UTF8.GetBytes(form.ToString());
 
