@@ -2,7 +2,11 @@ using System;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
+#if MELTATOR
 using MeltaTor.Droid.UILib;
+#else
+using renvaLor.Droid.UILib;
+#endif
 
 public class EvdavanSwipeDetector : Java.Lang.Object, View.IOnTouchListener {
 	int minSwipeDistance;

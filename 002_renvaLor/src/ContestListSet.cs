@@ -5,7 +5,9 @@ namespace renvaLor
 		featured,
 		popular,
 		newfirst,
-		ending
+		ending,
+		// The names the Android layer uses.
+		Featured = featured, Popular = popular, NewestFirst = newfirst, Newest = newfirst, Ending = ending, EndingSoon = ending
 	}
 
 	public enum ContestListType
@@ -14,7 +16,9 @@ namespace renvaLor
 		ended,
 		running,
 		history,
-		comingsoon
+		comingsoon,
+		// The names the Android layer uses; a profile's contests are kept under active.
+		Active = active, Ended = ended, Coming = comingsoon, New = active
 	}
 
 	/// <summary>

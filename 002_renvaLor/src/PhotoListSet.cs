@@ -7,7 +7,10 @@ namespace renvaLor
 		random,
 		voteselection,
 		// The newest photos first: the same list as recent.
-		New = recent
+		New = recent,
+		// The names the Android layer uses; MyPhotos and Users are list kinds the core never makes.
+		All = ranking, Highest = ranking, ListByTop = ranking, Recent = recent, ListByTime = recent,
+		Random = random, ListByRandom = random, ListByVote = voteselection, MyPhotos = 4, Users = 5
 	}
 
 	/// <summary>

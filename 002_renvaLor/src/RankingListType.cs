@@ -7,6 +7,7 @@ namespace renvaLor
 	{
 		global = 1,
 		local = 2,
-		friends = 3
+		friends = 3,
+		WorldTop = global, RegionTop = local, FriendTop = friends
 	}
 }

@@ -7,6 +7,7 @@ namespace renvaLor
 	{
 		photo,
 		profile,
-		contest
+		contest,
+		Photo = photo, Profile = profile, Contest = contest
 	}
 }

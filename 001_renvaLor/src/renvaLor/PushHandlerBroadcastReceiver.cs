@@ -8,7 +8,11 @@ using Android.Runtime;
 
 using PushSharp.Client;
 
+#if MELTATOR
+namespace MeltaTor
+#else
 namespace renvaLor
+#endif
 {
     /// <summary>
     /// Only senders holding the C2DM SEND permission can deliver these intents, and the categories
@@ -126,7 +130,7 @@ namespace renvaLor
 
             Intent intent = null;
 
-            intent = new Intent(this, typeof(renvaLor.Droid.SplashActivity));
+            intent = new Intent(this, typeof(Droid.SplashActivity));
             // SplashActivity reads this extra into SessionState.NotificationMsg.
             intent.PutExtra("notification", mess);
 

@@ -50,8 +50,9 @@ namespace MeltaTor.Controllers
         public const int TOOL1_GUEST_ALLOWED = 2;
         public const int TOOL2_GUEST_ALLOWED = 4;
         
-        public enum DragModeEnum { none, bomb, can };
-        public enum GameSoundEnum { bounce, cannot_move, adding, dissapear, tracks, bomb, brush , gameover}
+        public enum DragModeEnum { none, bomb, can, None = none, Bomb = bomb, Can = can, Spray = can };
+        public enum GameSoundEnum { bounce, cannot_move, adding, dissapear, tracks, bomb, brush , gameover,
+            Click = bounce, Incorrect = cannot_move, GlowAppear = adding, GlowDisappear = dissapear, GlowTrack = tracks, BombExplosion = bomb, WipeRainbow = brush, Victory = gameover, StartBomb = bomb, SpaySound = brush }
         public delegate void SoundPlayerDelegate(GameSoundEnum sound);
         
         public bool RequestUIExtraScore = false;

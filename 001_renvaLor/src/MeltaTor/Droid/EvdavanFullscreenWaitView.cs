@@ -1,8 +1,14 @@
 using System.Drawing;
 using Android.Views;
+#if MELTATOR
 using MeltaTor.Droid.UILib;
 
 namespace MeltaTor.Droid {
+#else
+using renvaLor.Droid.UILib;
+
+namespace renvaLor.Droid {
+#endif
 	public class EvdavanFullscreenWaitView : UIView, View.IOnTouchListener, View.IOnClickListener {
 		UIImageView background;
 		UIActivityIndicatorView spinner;

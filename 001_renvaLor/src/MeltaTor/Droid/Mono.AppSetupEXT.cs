@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Content;
 using MeltaTor;
 using System.CodeDom.Compiler;
-using AppStack;
 using Android.App;
 using Android.OS;
 using Android.Util;
@@ -101,6 +100,12 @@ namespace MeltaTor.Droid
             
             // aapt resource value: 0x7f040003
             public const int slide_right_out = 2130968579;
+            
+            // Animations the MeltaTor views use.
+            public const int left_right_push = 2130968580;
+            public const int left_right_push2 = 2130968581;
+            public const int HoldAnimation = 2130968582;
+            public const int FadeAnimation = 2130968583;
             
             static Animation()
             {
@@ -668,6 +673,15 @@ namespace MeltaTor.Droid
             // aapt resource value: 0x7f050052
             public const int votelist_gridview = 2131034194;
             
+            // Ids the MeltaTor views look up.
+            public const int stage = 2131034196;
+            public const int nav = 2131034197;
+            public const int front = 2131034198;
+            public const int FrameRelativeLayout = 2131034199;
+            public const int NavbarRelativeLayout = 2131034200;
+            public const int ViewRelativeLayout = 2131034201;
+            public const int txtAnswer = 2131034202;
+            
             static Id()
             {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -812,6 +826,11 @@ namespace MeltaTor.Droid
             
             // aapt resource value: 0x7f03002b
             public const int VoteList = 2130903083;
+            
+            // Layouts the MeltaTor views inflate.
+            public const int UIViewActivityLayout = 2130903084;
+            public const int UIViewActivity = 2130903085;
+            public const int OneFieldInputPrompt = 2130903086;
             
             static Layout()
             {

@@ -36,7 +36,7 @@ namespace MeltaTor.Droid {
             UIView.SetScreenCoeficients();
 
 			String devId = Android.Provider.Settings.Secure.GetString (ContentResolver, Android.Provider.Settings.Secure.AndroidId);
-			MeltaTor.MD.Controllers.BLService.devId = devId;
+			MeltaTor.BLService.devId = devId;
 			
             // Translations are built once per process, only while Version is still 0.
             if (MeltaTor.Translations.Version == 0)

@@ -20,12 +20,15 @@ using Android.Content;
 using Java.IO;
 
 using Android.Graphics.Drawables;
+#if MELTATOR
 using MeltaTor.Droid;
 using MeltaTor;
 using MeltaTor.Droid.UILib;
+#else
+using renvaLor.Droid;
+#endif
 
 using Android.Webkit;
-using MeltaTor.Droid.UILib.UILib.Widgets.ListView;
 
 namespace MonoCross.Droid
 {
@@ -38,6 +41,9 @@ namespace MonoCross.Droid
     {
         public abstract void Render();
 
+        protected MXEvdavanActivityView() { }
+        protected MXEvdavanActivityView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
         /// <summary>
         /// Called on Initial page load, will attempt to load the initial page a default model and controller.
         /// </summary>
@@ -45,7 +51,11 @@ namespace MonoCross.Droid
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+#if MELTATOR
             MeltaTor.BLService.AssertLogin();
+#else
+            renvaLor.BLService.AssertLogin(PackageManager.GetPackageInfo(PackageName, 0).VersionName);
+#endif
 
             // typeof(T) is the key for both container lookups and for the navigation map search.
             Type modelType = typeof(T);

@@ -19,7 +19,11 @@ namespace MonoCross.Droid
 			
 			// The login check runs before the model lookup, so the rest of OnCreate only runs once
 			// it has passed.
+#if MELTATOR
 			MeltaTor.BLService.AssertLogin();
+#else
+			renvaLor.BLService.AssertLogin(PackageManager.GetPackageInfo(PackageName, 0).VersionName);
+#endif
 
             // Both lookups use typeof(T) as the key, so a model and its controller must be
             // registered under the model type. A missing key throws.
@@ -76,7 +80,11 @@ namespace MonoCross.Droid
             Console.WriteLine("LOW MEMORY DETETCED!!!!");
 
             // Frees cached items on a system low-memory signal.
+#if MELTATOR
             MeltaTor.Droid.Helper.RetireOldCacheItems(true, null);
+#else
+            renvaLor.Droid.Helper.RetireOldCacheItems(true, null);
+#endif
         }
     }
 }

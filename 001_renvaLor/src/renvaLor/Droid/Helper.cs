@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using MonoCross.Navigation;
 
-using Camorka;
 using renvaLor.Droid.UILib;
 
 using Android.Content;
@@ -15,7 +14,6 @@ using Android.Views;
 using Android.App;
 using System.Security.Cryptography.X509Certificates;
 
-using renvaLor.CS;
 using System.Threading;
 using Android.Provider;
 
@@ -165,9 +163,9 @@ namespace renvaLor.Droid
         }
 
 
-        public static CamorkaFilterButton BuildCamorkaFilterButton(UIView parentView, string text, float x, float top, float width, float height, bool separator)
+        public static EvdavanFilterButton BuildCamorkaFilterButton(UIView parentView, string text, float x, float top, float width, float height, bool separator)
         {
-            CamorkaFilterButton button = new CamorkaFilterButton();
+            EvdavanFilterButton button = new EvdavanFilterButton();
             button.Font = UIFont.FromName(Helper.CondensedDemiBoldFontName, 15.0f);
             RectangleF frame = new RectangleF(x, top, width, height);
             button.Frame = frame;
@@ -476,9 +474,9 @@ namespace renvaLor.Droid
 			return button;
 		}
       
-        public static CamorkaFullscreenWaitView BuildWaitView(RectangleF frame)
+        public static EvdavanFullscreenWaitView BuildWaitView(RectangleF frame)
         {
-            return new CamorkaFullscreenWaitView();
+            return new EvdavanFullscreenWaitView();
         }
        
         /// <summary>
@@ -592,7 +590,7 @@ namespace renvaLor.Droid
             }
         }
 
-        public static void RetireOldCacheItems(bool force, UIImage keep)
+        public static void RetireOldCacheItems(bool force, UIImage keep = null)
         {
             // This count check runs outside the lock, so it can read a count another thread is
             // changing. With force false, nothing happens until the cache holds NORMAL_CACHE_SIZE

@@ -1,6 +1,10 @@
 using System;
 
+#if MELTATOR
 namespace MeltaTor.Droid.UILib
+#else
+namespace renvaLor.Droid.UILib
+#endif
 {
     /// <summary>
     /// Put this on an activity class to make UIDialogViewActivity skip building the navigation bar.

@@ -3,7 +3,11 @@ using Android.Graphics;
 using Android.Text;
 using Android.Text.Style;
 
+#if MELTATOR
 namespace MeltaTor.Droid.UILib
+#else
+namespace renvaLor.Droid.UILib
+#endif
 {
     /// <summary>
     /// A typeface span that applies a Typeface object instead of a family name. The family passed

@@ -1,6 +1,10 @@
 using Android.Graphics;
 
+#if MELTATOR
 namespace MeltaTor.Droid.UILib
+#else
+namespace renvaLor.Droid.UILib
+#endif
 {
     public class UILayer
     {

@@ -116,7 +116,7 @@ namespace MeltaTor.Droid.UILib
             // Drawable callbacks are cut and children removed so the views can be collected after
             // destroy. A gen-0 collection follows.
             base.OnDestroy();
-            unbindDrawables(FindViewById(2131034187));
+            unbindDrawables(FindViewById(2131034191));
             GC.Collect(0);
         }
 

@@ -7,14 +7,20 @@ using Android.Widget;
 using Android.OS;
 using Java.IO;
 using Android.Graphics;
+#if MELTATOR
 using MeltaTor;
+#endif
 using Android.Content.PM;
 using Android.Provider;
 using Java.Lang;
 using Android.Text;
 using Android.Text.Style;
 
+#if MELTATOR
 namespace MeltaTor.Droid.UILib
+#else
+namespace renvaLor.Droid.UILib
+#endif
 {
     /// <summary>
     /// Wraps an Android ImageView so it can be used like an iOS image view. The wrapped view is

@@ -15,7 +15,11 @@ using Android.Telephony;
 using Android.Content.PM;
 using Android.Runtime;
 
+#if MELTATOR
 namespace MeltaTor.Droid.UILib
+#else
+namespace renvaLor.Droid.UILib
+#endif
 {
     /// <summary>
     /// Wraps an Android TextView so it can be used like an iOS label.
@@ -180,6 +184,7 @@ namespace MeltaTor.Droid.UILib
             }
         }
     }
+#if MELTATOR
     public class UIFont : IDisposable
     {
         public Typeface typeface;
@@ -201,6 +206,7 @@ namespace MeltaTor.Droid.UILib
             return font;
         }
     }
+#endif
 
     public class UIEdgeInsets
     {

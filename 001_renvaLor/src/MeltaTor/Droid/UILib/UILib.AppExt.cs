@@ -8,6 +8,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;
+using Bitmap = Android.Graphics.Bitmap;
 using MonoCross.Navigation;
 using System.IO;
 using Android.Provider;
@@ -228,7 +229,7 @@ namespace MeltaTor.Droid.UILib
                 // returns null instead of an image.
                 try
                 {
-                    Helper.RetireOldCacheItems(true);
+                    Helper.RetireOldCacheItems(true, null);
                     s = Application.Context.Assets.Open(file);
                     img.bmp = BitmapFactory.DecodeStream(s, null, options);
                     return img;
@@ -262,7 +263,7 @@ namespace MeltaTor.Droid.UILib
             }
             catch
             {
-            Helper.RetireOldCacheItems(true);
+            Helper.RetireOldCacheItems(true, null);
             try
             {
                 img.bmp = decodeSampledBitmapFromFile(filePath, width, height);
@@ -354,7 +355,7 @@ namespace MeltaTor.Droid.UILib
             catch{ 
             // On a failed decode the old cache items are retired and the decode is tried once more
             // with the same options. A second failure propagates to the caller.
-            Helper.RetireOldCacheItems(true);
+            Helper.RetireOldCacheItems(true, null);
             bm = BitmapFactory.DecodeFile(f, options);
             }
                

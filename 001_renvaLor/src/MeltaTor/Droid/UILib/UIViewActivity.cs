@@ -18,7 +18,6 @@ using System.Drawing;
 using Android.Graphics.Drawables;
 using MeltaTor.Droid;
 using MeltaTor;
-using FuzzLines.WS;
 
 using System.Threading;
 using Android.Webkit;

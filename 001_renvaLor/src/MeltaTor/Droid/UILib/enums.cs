@@ -1,5 +1,4 @@
 using Android.Text.Style;
-using MonoAndroid.Messaging;
 using MonoCross.Navigation;
 
 namespace MeltaTor.Droid.UILib

@@ -8,12 +8,10 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using MeltaTor.Droid.Views;
 using MeltaTor.Droid.UILib;
-using FuzzLines.Data;
 using Java.Util;
 using MonoCross.Navigation;
 using Android.Net;
 using MonoCross.Droid;
-using Evdavan.Utils;
 
 namespace MeltaTor.Droid.Views
 {

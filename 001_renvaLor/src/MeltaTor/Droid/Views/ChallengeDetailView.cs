@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using FuzzLines.Data;
-using FuzzLines.Utils;
 using MonoCross.Navigation;
 using Android.App;
 using Android.Content;
@@ -11,7 +9,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using MeltaTor.Controllers;
-using FuzzLines.DataAccess;
 using MeltaTor.Droid.UILib;
 using MonoCross.Droid;
 using Android.Views.InputMethods;
@@ -181,7 +178,7 @@ namespace MeltaTor.Droid.Views
 				// challenge would drop it, so the player must confirm first.
 				if (lastGameData != "") // bring up dialog
 				{
-					UIAlertView dialog = new UIAlertView("", Translations.MSG("game_losescore"), null, Translations.MSG("no"), Translations.MSG("yes"));
+					UIAlertView dialog = new UIAlertView("", Translations.MSG("game_losescore"), null, Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					dialog.Clicked += delegate (object s, DialogClickEventArgs ev) {
 						// Any button other than the negative one counts as yes.
 						if (ev.Which != (int)DialogButtonType.Negative) // yes

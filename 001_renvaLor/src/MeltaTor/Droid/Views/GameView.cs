@@ -9,20 +9,16 @@ using Android.Views;
 using Android.Widget;
 using MonoCross.Navigation;
 using MeltaTor;
-using Evdavan;
 using System.Drawing;
 using MeltaTor.Droid;
 using MeltaTor.Controllers;
 using System.Timers;
 using MeltaTor.Droid.UILib;
-using MeltaTor.Droid.UILib.Graphics;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using MeltaTor.Droid.UILib.Animation;
 using System.Threading;
 using Android.Media;
 using play.billing.v3;
-using FuzzLines_Droid.UILib;
 using Xamarin.GoogleAnalyticsV2.Tracking;
 using Com.Google.Ads;
 using Android.Util;
@@ -351,7 +347,7 @@ namespace MeltaTor.Droid.Views
 			btnNew.TouchUpInside += (s, e) => {
 				if(Model.GameType == GameType.Challenge) {
 					Controller.SaveFinishedGame();
-					UIAlertView b = new UIAlertView("", Translations.MSG("game_backtonormal"), null,Translations.MSG("no"),Translations.MSG("yes"));
+					UIAlertView b = new UIAlertView("", Translations.MSG("game_backtonormal"), null,Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					b.Clicked += (object s1, Android.Content.DialogClickEventArgs ev) => {
 						if (ev.Which != -2) 
 						{
@@ -1216,7 +1212,7 @@ namespace MeltaTor.Droid.Views
 			btnToolUseBomb.SetTitle(Translations.MSG("game_usenow"), UIControlState.Normal);
 			btnToolUseBomb.TouchUpInside += (sender, e) => {
 				if( BLService.login == null ) {
-					UIAlertView x = new UIAlertView("", Translations.MSG("game_guest_no_tools"), null, Translations.MSG("no"), Translations.MSG("yes"));
+					UIAlertView x = new UIAlertView("", Translations.MSG("game_guest_no_tools"), null, Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					x.Clicked += (s, ev) => {
 						if (ev.Which == -2)
 							MXContainer.Navigate(null, "");
@@ -1278,7 +1274,7 @@ namespace MeltaTor.Droid.Views
 			toolDlg.AddSubview(btnToolUseCan);
 			btnToolUseCan.TouchUpInside += (sender, e) => {
 				if( BLService.login == null ) {
-					UIAlertView x = new UIAlertView("", Translations.MSG("game_guest_no_tools"), null, Translations.MSG("no"), Translations.MSG("yes"));
+					UIAlertView x = new UIAlertView("", Translations.MSG("game_guest_no_tools"), null, Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					x.Clicked += (s, ev) => {
 						if (ev.Which == -2)
 							MXContainer.Navigate(null, "");
@@ -1315,7 +1311,7 @@ namespace MeltaTor.Droid.Views
 					Controller.AdsStatus = false;
 					RemoveAdFromWindow();
 				} else {
-					UIAlertView b = new UIAlertView("", Translations.MSG("game_earntext") + "\n\n" + Translations.MSG("game_adstext"), null, Translations.MSG("no"), Translations.MSG("yes"));
+					UIAlertView b = new UIAlertView("", Translations.MSG("game_earntext") + "\n\n" + Translations.MSG("game_adstext"), null, Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					b.Clicked += (s, ev) => {
 						if (ev.Which == -2) 
 						{

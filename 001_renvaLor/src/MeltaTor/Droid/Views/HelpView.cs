@@ -12,7 +12,6 @@ using Android.Util;
 
 
 using MeltaTor.Droid.UILib;
-using MeltaTor.Droid.DataLib;
 using MonoCross.Navigation;
 
 namespace MeltaTor.Droid.Views
@@ -20,7 +19,7 @@ namespace MeltaTor.Droid.Views
 	[Activity (Label = "manual", ScreenOrientation=ScreenOrientation.Portrait, NoHistory=true)]			
 	public class HelpView : UIViewActivity
 	{
-		CamorkaFullscreenWaitView waitView;
+		EvdavanFullscreenWaitView waitView;
 		UIWebView textView;
 		
 		protected override void OnCreate (Bundle bundle)

@@ -12,7 +12,6 @@ using Android.Text.Method;
 
 using MonoCross.Navigation;
 using MeltaTor.Droid;
-using MeltaTor.Droid.Controllers;
 using MeltaTor.Droid.UILib;
 
 using Com.Facebook;

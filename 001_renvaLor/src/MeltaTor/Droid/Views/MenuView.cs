@@ -7,14 +7,11 @@ using Android.OS;
 using Android.Views;
 using Android.Graphics;
 using Android.Content;
-using FuzzLines.UICommon;
-using FuzzLines.Models;
 using MeltaTor.Controllers;
 using System.Drawing;
 using Android.Content.PM;
 using Android.Graphics.Drawables;
 using MeltaTor.Droid.UILib;
-using MeltaTor.Droid.Screens;
 
 namespace MeltaTor.Droid.Views
 {

@@ -13,9 +13,6 @@ namespace MeltaTor.Droid.Views
     using MeltaTor.Controllers;
     using MeltaTor.Droid.UILib;
 
-    using Extensions;
-    using Evdavan.Helpers;
-    using Evdavan.Droid;
     using MonoCross.Navigation;
 
     using System.Threading;
@@ -116,7 +113,7 @@ namespace MeltaTor.Droid.Views
             lbMenu2.TextAlignment = UITextAlignment.Center;
             // Replaced in RefreshTableView with the controller's region name, which the first
             // refresh call sets.
-            lbMenu2.Text = Service.BLService.login.LocationName + " " + Translations.MSG("ranking_regiontop");
+            lbMenu2.Text = MeltaTor.BLService.login.LocationName + " " + Translations.MSG("ranking_regiontop");
             lbMenu2.Hidden = true;
             mainView.AddSubview(lbMenu2);
 
@@ -184,7 +181,7 @@ namespace MeltaTor.Droid.Views
 
             // Without a controller or a signed-in login the screen cannot build its rows, which
             // read login.AccountID, so the app restarts instead.
-            if (Controller == null || Service.BLService.login == null)
+            if (Controller == null || MeltaTor.BLService.login == null)
             {
                 Helper.RestartApp();
                 return;
@@ -195,7 +192,7 @@ namespace MeltaTor.Droid.Views
 
             // The service holds newer data than the controller's last rebuild, so a server fetch
             // runs on a background thread. It also calls Rebuild on the UI thread when done.
-            if (Controller.LastRebuild < Service.BLService.LastUpdated)
+            if (Controller.LastRebuild < MeltaTor.BLService.LastUpdated)
             {
                 th1 = new Thread(RefreshDataFromServer);
                 th1.Start();
@@ -711,7 +708,7 @@ namespace MeltaTor.Droid.Views
                 // The signed-in player's row gets the selected color for both name and points.
                 // Both branches set the points color, so a recycled cell never keeps the
                 // highlight.
-                if (newData.AccountID == Service.BLService.login.AccountID)
+                if (newData.AccountID == MeltaTor.BLService.login.AccountID)
                 {
                     spannableString.SetSpan(new CustomTextAppearanceSpan(TitleFont.typeface, TitleFont.size, Helper.SelectedMenuColor), 0, txt.Length, SpanTypes.ExclusiveExclusive);
                     view.lbTitle2.TextColor = Helper.SelectedMenuColor;

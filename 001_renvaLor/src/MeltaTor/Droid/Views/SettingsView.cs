@@ -42,7 +42,7 @@ namespace MeltaTor.Droid.Views
 		private ChangePasswordElement changePasswordElement;
 		private SaveButtonElement saveButtonElement;
 		public UIButton btnSave;
-		private CamorkaFullscreenWaitView waitView;
+		private EvdavanFullscreenWaitView waitView;
 		private bool loadingRegions;
 
 		#region Lifecycle Events
@@ -653,7 +653,7 @@ namespace MeltaTor.Droid.Views
 					
 					view.SetPadding (0, 10, 10, 10);
 					
-					parentActivity.btnSave = Helper.BuildMeltatorButton (new Drawing.RectangleF (170, 0, 120, 47));
+					parentActivity.btnSave = Helper.BuildFuzzlinesButton (new Drawing.RectangleF (170, 0, 120, 47));
 					
 					parentActivity.btnSave.SetTitle (Translations.MSG ("save"), UIControlState.Normal);
 					parentActivity.btnSave.SetTitleColor (Helper.LightGrayTextColor, UIControlState.Disabled);

@@ -40,7 +40,7 @@ namespace MeltaTor.Droid.Views
 			};
 			
 			if (btnSignup == null) {
-				btnSignup = Helper.BuildMeltatorButton (new System.Drawing.RectangleF (180, 262, 120, 51));
+				btnSignup = Helper.BuildFuzzlinesButton (new System.Drawing.RectangleF (180, 262, 120, 51));
 				btnSignup.SetTitle (Translations.MSG ("splash_signup"), UIControlState.Normal);
 				View.AddSubview (btnSignup);
 				btnSignup.Enabled = true;

@@ -2,11 +2,7 @@ using System;
 using System.Drawing;
 using Android.App;
 using Android.OS;
-using MeltaTor.Droid.CustomControls;
-using MeltaTor.Droid.Helpers;
 using MeltaTor.Droid.UILib;
-using MonoAndroid.Messaging;
-using MonoCross.Droid.Views;
 using MonoCross.Navigation;
 using Android.Views;
 using Android.Content.PM;
@@ -78,7 +74,7 @@ namespace MeltaTor.Droid.Views
 
                 if (RequireAccept)
                 {
-                    btnDecline = Helper.BuildMeltatorButton(new
+                    btnDecline = Helper.BuildFuzzlinesButton(new
                                                                  RectangleF(
                                                                  60,
                                                                  View.Frame.Bottom - 65,120,47));
@@ -93,7 +89,7 @@ namespace MeltaTor.Droid.Views
 
                     // The two 120-wide buttons sit at x 60 and 190, leaving a 10-point gap, and
                     // they start 65 above the bottom inside the 70-point strip.
-                    UIButton btnAccept = Helper.BuildMeltatorButton(new RectangleF(190, View.Frame.Bottom - 65, 120, 47));
+                    UIButton btnAccept = Helper.BuildFuzzlinesButton(new RectangleF(190, View.Frame.Bottom - 65, 120, 47));
 
                     btnAccept.SetTitle(Translations.MSG("accept"), UIControlState.Normal);
                     btnAccept.TouchUpInside += delegate(object sender, EventArgs e)
@@ -135,7 +131,7 @@ namespace MeltaTor.Droid.Views
         /// </summary>
         protected void SendAccept()
         {
-            string ret = MeltaTor.Services.BLService.SendAcceptEULA();
+            string ret = MeltaTor.BLService.SendAcceptEULA();
             InvokeOnMainThread(() =>
                                    {
                                        waitView.Hidden = true;
@@ -152,7 +148,7 @@ namespace MeltaTor.Droid.Views
                                        {
                                            // The acceptance time is recorded only after the server
                                            // has confirmed the consent.
-                                           MeltaTor.Services.BLService.login.AcceptedEULA = DateTime.Now;
+                                           MeltaTor.BLService.login.AcceptedEULA = DateTime.Now;
                                            Android.Content.Intent i = new Android.Content.Intent();
                                            i.PutExtra("AcceptGiven",AcceptGiven);
                                            SetResult(Result.Ok,i);

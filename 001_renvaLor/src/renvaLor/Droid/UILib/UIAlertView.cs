@@ -88,7 +88,7 @@ namespace renvaLor.Droid.UILib
 				dlg.Show ();
 			} catch (Exception ex) {
 				// Failures are reported, not rethrown, so callers never see them.
-				Evdavan.DataUpload.MainReceiver.SendErrorReport ("UIAlertView Show caught exception (ignore):" +
+				MainReceiver.SendErrorReport ("UIAlertView Show caught exception (ignore):" +
 				                                                ex.Message + "\n" + ex.StackTrace);
 			}
 		}

@@ -4,6 +4,8 @@ using System.Linq;
 using Android.Graphics;
 using System.IO;
 using Android.Media;
+using Bitmap = Android.Graphics.Bitmap;
+using Stream = System.IO.Stream;
 
 namespace renvaLor.Droid.UILib
 {

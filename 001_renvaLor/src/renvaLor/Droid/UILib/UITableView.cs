@@ -108,7 +108,7 @@ namespace renvaLor.Droid.UILib
                 });
 		}
 		
-		public override void SetOnTouchListener (CamorkaSwipeDetector detector)
+		public override void SetOnTouchListener (EvdavanSwipeDetector detector)
 		{
 			gv.SetOnTouchListener(detector);
 		}

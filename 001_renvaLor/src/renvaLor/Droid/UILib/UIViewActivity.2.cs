@@ -40,6 +40,8 @@ namespace renvaLor.Droid.UILib
 		public UIViewActivity() : base() { } 
 		
 		public UIViewActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+		public void Navigate(string url) { MonoCross.Navigation.MXContainer.Navigate(this, url); }
 				
 		protected override void OnCreate(Bundle bundle)
 		{

@@ -256,7 +256,7 @@ namespace renvaLor.Droid.Views
 				}
 			};
 			
-			btnSave = Helper.BuildEvdavanOrangeButton(new RectangleF(100, 354, 120, 47));
+			btnSave = Helper.BuildCamorkaOrangeButton(new RectangleF(100, 354, 120, 47));
 				
 			btnSave.SetTitle(Translations.MSG("save"), UIControlState.Normal);
 			// The save runs on a worker thread so the network call does not block the UI thread.

@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Widget;
 
 using Android.Dialog;
-using renvaLor.Controls;
 using MonoCross.Navigation;
 using System.Threading;
 
@@ -61,7 +60,7 @@ namespace renvaLor.Droid.Views
 			View.AddSubview(lblHeader);
 				
 			
-			btnSave = Helper.BuildEvdavanOrangeButton(new RectangleF(100,224,120,47)); 
+			btnSave = Helper.BuildCamorkaOrangeButton(new RectangleF(100,224,120,47)); 
 			btnSave.SetTitle(Translations.MSG("send"), UIControlState.Normal);
 			btnSave.TouchUpInside += delegate {
 				this.waitView.Hidden = false;

@@ -18,7 +18,6 @@ using Android.Widget;
 using MonoCross.Navigation;
 using MonoCross.Utilities;
 
-using renvaLor.Droid.Controllers;
 using Android.Graphics.Drawables;
 using System.Threading;
 
@@ -509,7 +508,7 @@ namespace renvaLor.Droid.Views
 
                 if (cell.cellButtonPost == null)
                 {
-                    cell.cellButtonPost = Helper.BuildEvdavanOrangeButton(new RectangleF(cell.cellEditBg.Frame.Right - 75, cell.cellEditBg.Frame.Bottom + 3, 76, 35));
+                    cell.cellButtonPost = Helper.BuildCamorkaOrangeButton(new RectangleF(cell.cellEditBg.Frame.Right - 75, cell.cellEditBg.Frame.Bottom + 3, 76, 35));
 					cell.cellButtonPost.SetTitle(Translations.MSG("carousel_commentpost"), UIControlState.Normal);
 					cell.cellButtonPost.Font = UIFont.FromName("AvenirNextCnBld.ttf", 12);
                     cell.cellButtonPost.ExtraTag = cell;
@@ -542,7 +541,7 @@ namespace renvaLor.Droid.Views
                 if (cell.cellButtonCancel == null)
                 {
                     // Placed 5 to the left of the Post button, so Post must be created first.
-                    cell.cellButtonCancel = Helper.BuildEvdavanOrangeButton(new RectangleF(cell.cellButtonPost.Frame.Left - 75 - 5, cell.cellEditBg.Frame.Bottom + 3, 76, 35));
+                    cell.cellButtonCancel = Helper.BuildCamorkaOrangeButton(new RectangleF(cell.cellButtonPost.Frame.Left - 75 - 5, cell.cellEditBg.Frame.Bottom + 3, 76, 35));
 					cell.cellButtonCancel.SetTitle(Translations.MSG("carousel_commentcancel"), UIControlState.Normal);
 					cell.cellButtonCancel.Font = UIFont.FromName("AvenirNextCnBld.ttf", 12);
 

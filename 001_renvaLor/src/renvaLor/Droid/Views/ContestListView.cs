@@ -17,14 +17,9 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Content.PM;
 using Android.Locations;
-using Evdavan.Definition;
-using Evdavan.Definition.Android;
 using Xamarin.Social;
 using Xamarin.Social.Services;
-using renvaLor.Views;
-using renvaLor.Svc;
 using renvaLor.Controllers;
-using renvaLor.Svc.Sqlite;
 using renvaLor.Droid;
 using renvaLor.Droid.Views;
 using renvaLor.Droid.UILib;
@@ -125,9 +120,9 @@ namespace renvaLor.Droid.Views
 				// The three filter buttons split the 320-wide bar into thirds of 106.6. Button 2
 				// starts at the width of button 1 and button 3 at the sum of both. The 44 offset
 				// places them below the nav bar.
-				this.filter1 = Helper.BuildEvdavanFilterButton(mainView, (Model.ContestGroup == "locals") ? Translations.MSG("contests_local") : (Model.ContestGroup == "all") ? Translations.MSG("contests_all") : Translations.MSG("contests_global"), 0, 44, 106.6f, this.filterH, true);
-				this.filter2 = Helper.BuildEvdavanFilterButton(mainView,	(Model.ListType == ContestListType.Active) ? Translations.MSG("contests_active") : ((Model.ListType == ContestListType.Ended) ? Translations.MSG("contests_ended") : Translations.MSG("contests_coming")), this.filter1.Frame.Width, 44, 106.6f, this.filterH, true);
-				this.filter3 = Helper.BuildEvdavanFilterButton(mainView,	sortFilter, this.filter1.Frame.Width + this.filter2.Frame.Width, 44, 106.6f, this.filterH, false);
+				this.filter1 = Helper.BuildCamorkaFilterButton(mainView, (Model.ContestGroup == "locals") ? Translations.MSG("contests_local") : (Model.ContestGroup == "all") ? Translations.MSG("contests_all") : Translations.MSG("contests_global"), 0, 44, 106.6f, this.filterH, true);
+				this.filter2 = Helper.BuildCamorkaFilterButton(mainView,	(Model.ListType == ContestListType.Active) ? Translations.MSG("contests_active") : ((Model.ListType == ContestListType.Ended) ? Translations.MSG("contests_ended") : Translations.MSG("contests_coming")), this.filter1.Frame.Width, 44, 106.6f, this.filterH, true);
+				this.filter3 = Helper.BuildCamorkaFilterButton(mainView,	sortFilter, this.filter1.Frame.Width + this.filter2.Frame.Width, 44, 106.6f, this.filterH, false);
 				mainView.AddSubview(this.filter1);
 				mainView.AddSubview(this.filter2);
 				mainView.AddSubview(this.filter3);
@@ -751,7 +746,7 @@ namespace renvaLor.Droid.Views
 				btnInvite.TouchUpInside += (sender, e) => {
 							DateTime expiry = DateTime.Now;
 							string token = "";
-							MainSplashView.GetFBAccessInfo(out token, out expiry);
+							MainSplashView.GetFBAccessInfo(ref token, ref expiry);
 							if	(token == ""  ||  expiry < DateTime.Now)
 							{
 								UIAlertView	alert = new UIAlertView("", Translations.MSG("fb_login_missing"), null, "OK", null);

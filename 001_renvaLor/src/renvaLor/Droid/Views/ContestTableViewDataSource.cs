@@ -15,8 +15,6 @@ using renvaLor.Controllers;
 using MonoCross.Navigation;
 
 using System.IO;
-using GestureListener=renvaLor.Views.GestureListener;
-using STouchType=renvaLor.Views.STouchType;
 using renvaLor.Droid.UILib;
 using Android.Text;
 

@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 
 using Android.Dialog;
-using renvaLor.Controls;
 using MonoCross.Navigation;
 using System.Threading;
 
@@ -351,7 +350,7 @@ namespace renvaLor.Droid.Views
 					view = new UIView(context);
 					view.SetPadding(0, 10, 10, 10);
 					
-					parentActivity.btnSave = Helper.BuildEvdavanOrangeButton(new RectangleF(170,0, 120, 47));
+					parentActivity.btnSave = Helper.BuildCamorkaOrangeButton(new RectangleF(170,0, 120, 47));
 					parentActivity.btnSave.SetTitle(Translations.MSG("save"), UIControlState.Normal);
 					parentActivity.btnSave.SetTitleColor (Helper.LightGrayTextColor, UIControlState.Disabled);
 					parentActivity.btnSave.TouchUpInside += delegate (object sender, EventArgs e) {

@@ -148,7 +148,7 @@ namespace renvaLor.Droid.Views
 								{
 									Photo p = Model.GetPos(Controller.ListType, pos);
 									if (p!=null)
-										queue.Enqueue(new ImageThreadParameters{view=null, photo=p, pos=pos});
+										queue.Enqueue(new ImageThreadParameters{view=null, photo=p, pos=pos}, null);
 								}
 							}
 						}
@@ -853,7 +853,7 @@ namespace renvaLor.Droid.Views
 				{
 					queue.Enqueue(new ImageThreadParameters{view=imageview, photo=photo, pos=ndx, retries=0}, imageview.Handle);
 				}
-				else queue.Enqueue(new ImageThreadParameters{view=null, photo=photo, pos=ndx, retries=0});
+				else queue.Enqueue(new ImageThreadParameters{view=null, photo=photo, pos=ndx, retries=0}, null);
 				Utility.AddToTextLog("SENDING MISSING IMAGE " + ndx + ", " + (imageview==null ? "v=null" : "v!=null") + " photo=" + photo.FileUID);
 				return UIImage.FromBundle("Images/missing.png");
 			}
@@ -1581,7 +1581,7 @@ namespace renvaLor.Droid.Views
 							// Random.Next excludes the upper bound, so the quote key ends in 1
 							// through 9.
 							int rndID = rnd.Next(1,10);
-							string link = BLService.GetCryptedLink(onPhoto.ContestID, onPhoto.ID);
+							string link = BLService.GetCryptedLink(onPhoto.ContestID, onPhoto.ID, false);
 							// The share is posted only for links using the app scheme. The scheme
 							// prefix is stripped before the link is embedded in the web URL.
 							if (link.StartsWith("evdavan"))

@@ -16,7 +16,6 @@ using Android.Views.Animations;
 using Android.Webkit;
 using Android.Widget;
 using Android.Graphics;
-using Android.Animation;
 using renvaLor.Droid.UILib;
 
 namespace renvaLor.Droid.Views
@@ -207,7 +206,7 @@ namespace renvaLor.Droid.Views
 
             // Without a controller or a login the screen cannot load, so the app is restarted
             // instead.
-            if (this.Controller == null || Renvalor.Bll.BLService.login == null)
+            if (this.Controller == null || BLService.login == null)
             {
                 Helper.RestartApp("FeedListView.OnResume");
                 return;
@@ -218,7 +217,7 @@ namespace renvaLor.Droid.Views
                 // Rebuild the controller only when the service data is newer than its last
                 // rebuild. Then redraw only when the controller is newer than this screen's last
                 // draw.
-                if (this.Controller.LastRebuild < Renvalor.Bll.BLService.LastUpdated)
+                if (this.Controller.LastRebuild < BLService.LastUpdated)
                 {
                     this.Controller.Rebuild(true);
                 }
@@ -464,7 +463,7 @@ namespace renvaLor.Droid.Views
                 string uid = "";
                 // With no bound item, the tap opens the logged-in user's own profile.
                 if (c == null)
-                    uid = "profile/" + Renvalor.Bll.BLService.login.AccountID;
+                    uid = "profile/" + BLService.login.AccountID;
                 else
                     uid = "profile/" + c.AccountID;
                 this.parent.Navigate(uid);
@@ -1227,7 +1226,7 @@ namespace renvaLor.Droid.Views
 
             // If the contest is already fully loaded, navigation happens at once. Otherwise it is
             // loaded first, with the wait view shown.
-            if (Renvalor.Bll.BLService.IsContestLoadedCompletely(p.ContestID))
+            if (BLService.IsContestLoadedCompletely(p.ContestID))
             {
                 // For contest 12 and photo 34 the url is "carousel/all/12/34/" followed by the
                 // integer of PhotoListType.All and "/0".
@@ -1249,7 +1248,7 @@ namespace renvaLor.Droid.Views
                 string ret = "";
                 try
                 {
-                    ret = Renvalor.Bll.BLService.EnsureContest(p.ContestID, PhotoListType.All, p.PhotoID, 0);
+                    ret = BLService.EnsureContest(p.ContestID, PhotoListType.All, p.PhotoID, 0);
                 }
                 catch (Exception e)
                 {

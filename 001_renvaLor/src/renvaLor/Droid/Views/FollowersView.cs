@@ -24,7 +24,7 @@ namespace renvaLor.Droid.Views {
         protected UIImageView PopupView;
         UIView baseView;
         protected UITableView TableView;
-        CamorkaFullscreenWaitView waitView;
+        EvdavanFullscreenWaitView waitView;
         UIButton Menu1, Menu2;
 		UILabel titleView;
       

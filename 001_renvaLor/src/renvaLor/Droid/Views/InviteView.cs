@@ -4,7 +4,6 @@ using System.Text;
 
 using MonoCross.Navigation;
 using MonoCross;
-using renvaLor.Model;
 using renvaLor.Controllers;
 using Android.App;
 using Android.OS;
@@ -13,7 +12,6 @@ using System.Threading;
 using Android.Widget;
 using System.Diagnostics;
 using System.Drawing;
-using PullToRefreshListView;
 using renvaLor.Droid.UILib;
 using Android.Content.PM;
 using Android.Graphics;
@@ -209,7 +207,7 @@ namespace renvaLor.Droid.Views
 			TableView = new UITableView();
 			TableView.Frame = new RectangleF(0, tvTop, 320, View.Frame.Height - tvTop);
 			
-			btnSendInvite = Helper.BuildEvdavanBlueButton(new RectangleF(60, View.Frame.Height - 60f + 10f, 200, 47));
+			btnSendInvite = Helper.BuildCamorkaBlueButton(new RectangleF(60, View.Frame.Height - 60f + 10f, 200, 47));
 			int cnt = GetSelectedCount();
 			if (cnt == 0)
 				btnSendInvite.SetTitle(string.Format(Translations.MSG("invite_sendinvite1")), UIControlState.Normal); 

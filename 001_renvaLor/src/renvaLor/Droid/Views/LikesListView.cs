@@ -1,6 +1,6 @@
 using System;
+using MonoCross.Navigation;
 using System.Collections.Generic;
-using System.Data.Fbc;
 using System.Linq;
 using System.Threading;
 using System.Drawing;
@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 using renvaLor.Controllers;
 using renvaLor.Droid.UILib;
-using renvaLor.Views;
 
 namespace renvaLor.Droid.Views
 {
@@ -31,7 +30,7 @@ namespace renvaLor.Droid.Views
 		private UIView baseView;
 		protected UITableView TableView;
 
-        private CamorkaFullscreenWaitView waitView;
+        private EvdavanFullscreenWaitView waitView;
         private bool isUpdateRunning = false;
 		#region UIViewActivity
         protected override void OnCreate(Bundle bundle)

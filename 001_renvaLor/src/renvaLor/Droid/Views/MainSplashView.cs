@@ -25,13 +25,10 @@ using Java.Util;
 using Android.App;
 using System.Threading;
 using MonoCross.Navigation;
-using renvaLor.BLL;
 using renvaLor.Droid.UILib;
-using renvaLor.Dto;
 using renvaLor.Controllers;
 
-using HttpSenders = renvaLor.BLL.HttpSender;
-using Localization = renvaLor.BLL.Localization;
+using HttpSenders = renvaLor.HttpSender;
 
 using Com.Facebook.Android;
 using Environment = Android.OS.Environment;
@@ -80,10 +77,10 @@ namespace renvaLor.Droid.Views
             UIView.SetScreenCoeficients();
             base.OnCreate(bundle);
 
-            if (Evdavan.Droid.Controller.StartupCode != "")
+            if (Controller.StartupCode != "")
             {
-                SessionState.OpenWithLinkCode = Evdavan.Droid.Controller.StartupCode;
-                Evdavan.Droid.Controller.StartupCode = "";                
+                SessionState.OpenWithLinkCode = Controller.StartupCode;
+                Controller.StartupCode = "";                
             }
 
             Helper.AreWeRestarting = false;
@@ -188,7 +185,7 @@ namespace renvaLor.Droid.Views
 
 
             float w = (sizeScreen.Width / 3f);
-            btnCancel = Helper.BuildEvdavanOrangeButton(new RectangleF(sizeScreen.Width / 2f - w / 2, sizeScreen.Height / 2f + 130f, w, 47));
+            btnCancel = Helper.BuildCamorkaOrangeButton(new RectangleF(sizeScreen.Width / 2f - w / 2, sizeScreen.Height / 2f + 130f, w, 47));
             btnCancel.SetTitle(Translations.MSG("Cancel", lang), UIControlState.Normal);
             btnCancel.UserInteractionEnabled = true;
             View.UserInteractionEnabled = true;
@@ -198,7 +195,7 @@ namespace renvaLor.Droid.Views
 
             float h1 = 138;
 
-            btnLogin = Helper.BuildEvdavanOrangeButton(new RectangleF(162, sizeScreen.Height / 2f + 110, h1, 47));
+            btnLogin = Helper.BuildCamorkaOrangeButton(new RectangleF(162, sizeScreen.Height / 2f + 110, h1, 47));
             btnLogin.SetTitle(Translations.MSG("splash_login", lang), UIControlState.Normal);
             btnLogin.Hidden = true;
             View.AddSubview(btnLogin);
@@ -209,7 +206,7 @@ namespace renvaLor.Droid.Views
                 };
 
 
-            btnSignup = Helper.BuildEvdavanOrangeButton(new RectangleF(20, sizeScreen.Height / 2f + 110, h1, 47));
+            btnSignup = Helper.BuildCamorkaOrangeButton(new RectangleF(20, sizeScreen.Height / 2f + 110, h1, 47));
             btnSignup.SetTitle(Translations.MSG("splash_signup", lang), UIControlState.Normal);
             btnSignup.Hidden = true;
             View.AddSubview(btnSignup);
@@ -227,7 +224,7 @@ namespace renvaLor.Droid.Views
                 };
 
 
-            btnFacebook = Helper.BuildEvdavanBlueButton(new RectangleF(21, sizeScreen.Height / 2f + 155, 276, 47));
+            btnFacebook = Helper.BuildCamorkaBlueButton(new RectangleF(21, sizeScreen.Height / 2f + 155, 276, 47));
             btnFacebook.SetTitle(Translations.MSG("splash_fb", lang), UIControlState.Normal);
             btnFacebook.Hidden = true;
             View.AddSubview(btnFacebook);
@@ -551,7 +548,7 @@ namespace renvaLor.Droid.Views
             {
                 System.Threading.Thread.Sleep(10000);
                 Utility.AddToTextLog("DeleteOldImages");
-                BLService.DeleteOldImages(Evdavan.BLL.Helper.CacheFolder + "/images", false);                
+                BLService.DeleteOldImages(Helper.CacheFolder + "/images", false);                
             }
             catch (System.Exception e)
             {

@@ -35,7 +35,7 @@ namespace renvaLor.Droid.Views
         private const Single kRefreshViewHeight = 65;
         protected UITableView TableView;
         protected UIImageView PopupView;
-        CamorkaFullscreenWaitView waitView;
+        EvdavanFullscreenWaitView waitView;
 
         DateTime lastRefresh = DateTime.Now;
         Boolean loadPhotosRunning, isUpdateRunning;

@@ -20,6 +20,7 @@ using Java.IO;
 using Android.Net;
 using Android.Util;
 using System.Drawing;
+using Bitmap = Android.Graphics.Bitmap;
 using System.IO;
 using Android.Provider;
 using Android.Content.PM;
@@ -63,7 +64,7 @@ namespace renvaLor.Droid.Views
 		UILabel lbAuthor, lbInfo, lbPublishFB;
 		UIButton btnPublishFBChk, btnPublishFB;
 		
-		public CamorkaSwipeDetector swipeDetector;
+		public EvdavanSwipeDetector swipeDetector;
 		
 		UIButton btnRight;
 
@@ -246,7 +247,7 @@ namespace renvaLor.Droid.Views
 				
             //Добавляем обработку tap'a по картинке
 
-			swipeDetector= new CamorkaSwipeDetector();
+			swipeDetector= new EvdavanSwipeDetector();
 
 			imageView.SetOnTouchListener(swipeDetector);
 

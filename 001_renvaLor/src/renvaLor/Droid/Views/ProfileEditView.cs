@@ -15,6 +15,7 @@ using Android.Content.Res;
 using renvaLor.Droid.UILib;
 using renvaLor.Controllers;
 using Android.Dialog;
+using MonoCross.Navigation;
 
 namespace renvaLor.Droid.Views
 {
@@ -27,7 +28,7 @@ namespace renvaLor.Droid.Views
         ChangePasswordElement changePasswordElement;
         SaveButtonElement saveButtonElement;
         UIButton btnSave;
-        CamorkaFullscreenWaitView waitView;
+        EvdavanFullscreenWaitView waitView;
         UIImageView imageView;
 
         /// <summary>

@@ -8,7 +8,6 @@ using renvaLor.Controllers;
 using renvaLor.Droid.UILib;
 using System.Threading;
 using System.Drawing;
-using renvaLor.Models;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Widget;

@@ -32,7 +32,7 @@ namespace renvaLor.Droid.Views
 		protected UITableView TableView2;
 		protected UITableView TableView3;
 		private renvaLor.Droid.UILib.UIView mainView;
-		private CamorkaFullscreenWaitView waitView;
+		private EvdavanFullscreenWaitView waitView;
 		UIButton Menu1;
 		UIButton Menu2;
 		renvaLor.Droid.UILib.UILabel lbMenu1, lbMenu2, lbMenu3;

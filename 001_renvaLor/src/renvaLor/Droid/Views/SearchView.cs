@@ -11,7 +11,6 @@ using MonoCross.Droid;
 using Android.Widget;
 using Java.Lang;
 using renvaLor.Controllers;
-using renvaLor.Models;
 using renvaLor.Droid.UILib;
 using Android.Content;
 using Android.Views;

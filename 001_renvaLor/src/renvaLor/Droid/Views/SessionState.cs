@@ -3,7 +3,6 @@ using Android.Content.Res;
 using Android.Locations;
 using MonoCross.Navigation;
 using Com.Facebook.Android;
-using System.Data.Fbc;
 
 using renvaLor;
 

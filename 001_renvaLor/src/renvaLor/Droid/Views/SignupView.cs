@@ -10,8 +10,6 @@ using Android.Net;
 using Android.OS;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using EvdavanAll.Util;
-using EvdavanAll;
 using MonoCross.Navigation;
 using renvaLor.Droid.UILib;
 using renvaLor.Controllers;
@@ -55,7 +53,7 @@ namespace renvaLor.Droid.Views
             // block runs again on the same instance.
             if (btnSignup == null)
             {
-                btnSignup = Helper.BuildEvdavanOrangeButton(new RectangleF(180, 262, 120, 51));
+                btnSignup = Helper.BuildCamorkaOrangeButton(new RectangleF(180, 262, 120, 51));
                 btnSignup.SetTitle(Translations.MSG("splash_signup"), UIControlState.Normal);
                 View.AddSubview(btnSignup);
                 btnSignup.Enabled = true;

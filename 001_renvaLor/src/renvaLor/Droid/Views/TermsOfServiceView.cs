@@ -6,8 +6,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Graphics;
-using EvdavanAll.Util;
-using EvdavanAll;
 using MonoCross.Navigation;
 using renvaLor.Droid.UILib;
 using renvaLor.Controllers;
@@ -76,7 +74,7 @@ namespace renvaLor.Droid.Views
 
             if (RequireAccept)
             {
-                btnDecline = Helper.BuildEvdavanOrangeButton(new RectangleF(60, View.Frame.Bottom - 65, 120, 47));
+                btnDecline = Helper.BuildCamorkaOrangeButton(new RectangleF(60, View.Frame.Bottom - 65, 120, 47));
                 btnDecline.SetTitle(Translations.MSG("decline"), UIControlState.Normal);
                 btnDecline.TouchUpInside += delegate
                 {
@@ -86,7 +84,7 @@ namespace renvaLor.Droid.Views
                 };
                 View.AddSubview(btnDecline);
 
-                UIButton btnAccept = Helper.BuildEvdavanOrangeButton(new RectangleF(190, View.Frame.Bottom - 65, 120, 47));
+                UIButton btnAccept = Helper.BuildCamorkaOrangeButton(new RectangleF(190, View.Frame.Bottom - 65, 120, 47));
                 btnAccept.SetTitle(Translations.MSG("accept"), UIControlState.Normal);
                 btnAccept.TouchUpInside += delegate
                 {

@@ -6,8 +6,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Content;
 using Android.Net;
-using EvdavanAll.Util;
-using EvdavanAll;
 using MonoCross.Navigation;
 using renvaLor.Droid.UILib;
 using renvaLor.Controllers;

@@ -1,0 +1,10 @@
+namespace renvaLor.Droid
+{
+	public static class CamorkaConsts
+	{
+		public static class UIElementMetrics
+		{
+			public const float NavBarHeight = 44;
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Android.Hosting;
+using Xunit;
+
+namespace MeltaTor.Tests
+{
+	// MeltaTor started on the device stand-in (stubs/Android) against the server stand-in ServerJobsTests starts.
+	public class DeviceTests
+	{
+		static Device Start()
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
+			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
+			while (!Directory.Exists(Path.Combine(root, "MeltaTor", "Resources"))) root = Path.GetDirectoryName(root);
+			return Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),
+				Path.Combine(Path.GetTempPath(), "meltator-device-" + Guid.NewGuid().ToString("N")));
+		}
+
+		static string Tap(Device device, string text)
+		{
+			device.Run("tap " + text);
+			return device.Run("screen");
+		}
+
+		[Fact]
+		public void SplashReachesMainReceiverAndEachChoiceOpensItsScreen()
+		{
+			Device device = Start();
+			try
+			{
+				string splash = device.Run("screen");
+				Assert.StartsWith("MainSplashView", splash);
+				foreach (string choice in new[] { "PLAY AS GUEST", "LOG IN", "SIGN UP (free)", "Sign in with Facebook (free)" })
+					Assert.Contains("Button \"" + choice + "\"", splash);
+				Assert.StartsWith("LoginView", Tap(device, "LOG IN"));
+				device.Run("back");
+				Assert.StartsWith("SignupView", Tap(device, "SIGN UP (free)"));
+				device.Run("back");
+				Assert.StartsWith("MenuView", Tap(device, "PLAY AS GUEST"));
+				device.Run("back");
+				Assert.Contains("dialog \"Log in to Facebook\"", Tap(device, "Sign in with Facebook (free)"));
+			}
+			finally
+			{
+				device.Stop();
+			}
+		}
+
+		// The tools popup's earn button asks before turning ads back on (its dialog once threw on its button list).
+		[Fact]
+		public void EarnToolsAsksBeforeTurningAdsOn()
+		{
+			Device device = Start();
+			try
+			{
+				device.Run("tap PLAY AS GUEST");
+				device.Run("tap START NEW GAME");
+				device.Run("touch 377 575");
+				device.Run("tap TURN ADS OFF");
+				device.Run("touch 377 575");
+				Assert.Contains("[No] [Yes]", Tap(device, "EARN TOOLS"));
+				device.Run("tap Yes");
+				Assert.Equal("1", MeltaTor.Droid.Helper.ReadSetting("AdsStatus"));
+			}
+			finally
+			{
+				device.Stop();
+			}
+		}
+	}
+}
