@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Android.Hosting;
+
+namespace renvaLor.Tests
+{
+	// renvaLor started on the device stand-in (stubs/Android) against the server stand-in ServerJobsTests starts.
+	static class OnDevice
+	{
+		// fresh: a newly installed app, without the data (stored login, preferences) of earlier starts.
+		public static Device Start(bool fresh = true)
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
+			string data = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			if (fresh && Directory.Exists(data)) Directory.Delete(data, true);
+			new ServerJobsTests();
+			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "renvaLor.dll");
+			while (!Directory.Exists(Path.Combine(root, "renvaLor", "Resources"))) root = Path.GetDirectoryName(root);
+			return Device.Start(app, Path.Combine(root, "renvaLor", "Resources"), Path.Combine(root, "renvaLor", "Assets"),
+				data);
+		}
+
+		// Runs each command; returns the answer to the last one.
+		public static string Do(this Device device, params string[] commands)
+		{
+			string answer = "";
+			foreach (string command in commands) answer = device.Run(command);
+			return answer;
+		}
+	}
+}
