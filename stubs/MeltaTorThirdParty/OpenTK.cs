@@ -1,5 +1,5 @@
 // Stand-in for OpenTK for Xamarin.Android: GL ES 1.0 (its calls draw nothing; GenTextures hands out fresh names)
-// and AndroidGameView, a view whose loop runs the code's update and render frames at the rate asked.
+// and AndroidGameView, whose own thread runs the code's load, resize, update and render frames at the rate asked.
 using System;
 using System.Threading;
 using Android.Content;

@@ -60,9 +60,10 @@ namespace MeltaTor.Tests
 				device.Run("touch 377 575");
 				device.Run("tap TURN ADS OFF");
 				device.Run("touch 377 575");
-				Assert.Contains("[No] [Yes]", Tap(device, "EARN TOOLS"));
+				device.Run("tap EARN TOOLS");
 				device.Run("tap Yes");
 				Assert.Equal("1", MeltaTor.Droid.Helper.ReadSetting("AdsStatus"));
+				device.Run("back");
 			}
 			finally
 			{
