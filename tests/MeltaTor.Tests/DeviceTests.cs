@@ -9,7 +9,7 @@ namespace MeltaTor.Tests
 	// MeltaTor started on the device stand-in (stubs/Android) against the server stand-in ServerJobsTests starts.
 	public class DeviceTests
 	{
-		static Device Start()
+		internal static Device Start()
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
@@ -18,7 +18,7 @@ namespace MeltaTor.Tests
 				Path.Combine(Path.GetTempPath(), "meltator-device-" + Guid.NewGuid().ToString("N")));
 		}
 
-		static string Tap(Device device, string text)
+		internal static string Tap(Device device, string text)
 		{
 			device.Run("tap " + text);
 			return device.Run("screen");
