@@ -16,7 +16,7 @@ namespace Android.Hosting
 {
 	public partial class Device
 	{
-		public const string Help = "commands: screen | tap <text or id> | type <id or hint> <text> | key <enter|search|back|del> | touch <x> <y> | back | pick <file> | open <url> | broadcast <action> [key=value ...] | wait <ms> | quit";
+		public const string Help = "commands: screen | tap <text or id> | type <id or hint> <text> | key <enter|search|back|del> | touch <x> <y> [<x2> <y2>] | back | pick <file> | open <url> | broadcast <action> [key=value ...] | wait <ms> | quit";
 
 		// Runs one command on the UI thread, waits until the queue is idle, and returns what happened (errors first).
 		public string Run(string line)
@@ -40,22 +40,22 @@ namespace Android.Hosting
 				}
 			}
 			catch (System.Exception e) { Report("main", e); }
-			WaitIdle();
+			if (cmd != "screen") WaitIdle();
 			string[] ev;
 			lock (events) { ev = events.ToArray(); events.Clear(); }
 			return string.Join("\n", ev.Concat(new[] { answer }).Where(s => s != ""));
 		}
 
-		// Idle: nothing due on the queue within a second, nothing ran for 100 ms, and a layout pass changed nothing.
-		// A screen that never goes quiet (a timer ticking on the UI thread) gets 3 s, then a layout pass.
+		// Idle: nothing due on the queue within a second but a repeating timer's ticks, nothing else ran for 100 ms
+		// (700 ms while ticks go on), and a layout pass changed nothing. A screen that never goes quiet gets 3 s, then a layout pass.
 		public void WaitIdle()
 		{
 			var until = DateTime.UtcNow.AddSeconds(3);
 			while (DateTime.UtcNow < until)
 			{
-				if (!ui.IsIdle(1000, 100)) { Thread.Sleep(20); continue; }
+				if (!ui.IsIdle(1000, 100, 700)) { Thread.Sleep(20); continue; }
 				ui.Invoke(LayoutPass);
-				if (ui.IsIdle(1000, 0)) return;
+				if (ui.IsIdle(1000, 0, 0)) return;
 			}
 			ui.Invoke(LayoutPass);
 		}
@@ -88,8 +88,8 @@ namespace Android.Hosting
 				case "key": return Key(arg);
 				case "touch":
 					{
-						var p = arg.Split(' ');
-						return Touch(int.Parse(p[0]), int.Parse(p[1]));
+						var p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+						return Touch(p[0], p[1], p.Length > 3 ? p[2] : p[0], p.Length > 3 ? p[3] : p[1]);
 					}
 				case "back": return Back();
 				case "pick": return Pick(arg);
@@ -145,6 +145,8 @@ namespace Android.Hosting
 				Render(d.Content, 1, sb, true);
 			}
 			lock (toasts) { foreach (var t in toasts) sb.AppendLine("toast: " + t); toasts.Clear(); }
+			lock (sounds) { foreach (var s in sounds) sb.AppendLine("sound: " + AudioName(s)); sounds.Clear(); }
+			lock (playing) foreach (var p in playing.Values) sb.AppendLine("playing: " + AudioName(p));
 			lock (notes) foreach (var n in notes) sb.AppendLine("notification: " + (n.Value.Title ?? n.Value.TickerText) + (n.Value.Text == null ? "" : " - " + n.Value.Text));
 			return sb.ToString().TrimEnd();
 		}
@@ -167,6 +169,7 @@ namespace Android.Hosting
 			var tv = v as TextView;
 			if (tv != null && tv.Text != "") parts.Add("\"" + tv.Text.Replace("\n", "\\n") + "\"");
 			if (tv is EditText || tv != null && tv.Text == "" && tv.Hint != null) parts.Add("hint=\"" + tv.Hint + "\"");
+			if (!string.IsNullOrEmpty(v.ContentDescription)) parts.Add("desc=\"" + v.ContentDescription + "\"");
 			if (v is CompoundButton cb) parts.Add(cb.Checked ? "[x]" : "[ ]");
 			var img = Image(v);
 			if (img != null) parts.Add("image=" + img);
@@ -281,16 +284,19 @@ namespace Android.Hosting
 					return "tapped row " + pos + " of " + Describe(av, out _);
 				}
 			}
-			var r = Touch(target.frameX + target.width / 2, target.frameY + target.height / 2);
+			int x = target.frameX + target.width / 2, y = target.frameY + target.height / 2;
+			var r = Touch(x, y, x, y);
 			return "touched " + Describe(target, out _) + (r == "" ? "" : " (" + r + ")");
 		}
 
-		string Touch(int x, int y)
+		// A touch, or with a second point a drag there (down, move, up).
+		string Touch(int x, int y, int x2, int y2)
 		{
 			var root = Root;
 			if (root == null) return "no screen";
 			bool down = root.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
-			root.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+			if (x2 != x || y2 != y) root.DispatchTouchEvent(new MotionEvent(MotionEventActions.Move, x2, y2));
+			root.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x2, y2));
 			return down ? "" : "nothing took the touch";
 		}
 

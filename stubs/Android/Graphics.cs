@@ -384,14 +384,16 @@ namespace Android.Media
 	{
 		public interface IOnCompletionListener { void OnCompletion(MediaPlayer mp); }
 		IOnCompletionListener listener;
+		string source;
+		// The device shows what plays (the track never ends here).
 		public bool IsPlaying { get; private set; }
-		public void Reset() { IsPlaying = false; }
-		public void SetDataSource(string path) { }
+		public void Reset() { Stop(); source = null; }
+		public void SetDataSource(string path) { source = path; }
 		public void Prepare() { }
-		public void Start() { IsPlaying = true; }
-		public void Stop() { IsPlaying = false; }
-		public void Pause() { IsPlaying = false; }
-		public void Release() { IsPlaying = false; }
+		public void Start() { IsPlaying = true; Hosting.Device.Current?.Play(this, source); }
+		public void Stop() { IsPlaying = false; Hosting.Device.Current?.Play(this, null); }
+		public void Pause() { Stop(); }
+		public void Release() { Stop(); }
 		public void SetVolume(float l, float r) { }
 		public bool Looping { get; set; }
 		public void SetOnCompletionListener(IOnCompletionListener l) { listener = l; }
@@ -400,10 +402,18 @@ namespace Android.Media
 	public class SoundPool : Java.Lang.Object
 	{
 		int next;
+		readonly Dictionary<int, string> loaded = new Dictionary<int, string>();
 		public SoundPool(int maxStreams, Stream streamType, int srcQuality) { }
-		public int Load(Java.IO.FileDescriptor fd, long offset, long length, int priority) { return ++next; }
-		public int Load(string path, int priority) { return ++next; }
-		public int Play(int soundId, float left, float right, int priority, int loop, float rate) { return soundId; }
+		public int Load(Java.IO.FileDescriptor fd, long offset, long length, int priority) { return Load(fd.Path, priority); }
+		public int Load(string path, int priority) { loaded[++next] = path; return next; }
+		// The device shows the sounds played.
+		public int Play(int soundId, float left, float right, int priority, int loop, float rate)
+		{
+			string file;
+			if (!loaded.TryGetValue(soundId, out file)) return 0;
+			Hosting.Device.Current?.Sound(file);
+			return soundId;
+		}
 		public void Stop(int streamId) { }
 		public void Release() { }
 	}
@@ -417,6 +427,10 @@ namespace Android.Media
 
 namespace Android.Opengl
 {
-	// Textures go nowhere: the device draws nothing.
-	public static class GLUtils { public static void TexImage2D(int target, int level, int internalFormat, Graphics.Bitmap bitmap, int border) { } }
+	// The device draws nothing: an upload goes to the GL stand-in in use, if one listens (to name the bound texture).
+	public static class GLUtils
+	{
+		public static event Action<Graphics.Bitmap> Uploaded;
+		public static void TexImage2D(int target, int level, int internalFormat, Graphics.Bitmap bitmap, int border) { Uploaded?.Invoke(bitmap); }
+	}
 }

@@ -68,7 +68,7 @@ namespace Android.Hosting
 			App = app; this.resDir = resDir; this.assetsDir = assetsDir; this.dataDir = dataDir;
 			Current = this;
 			Directory.CreateDirectory(dataDir);
-			log = TextWriter.Synchronized(new StreamWriter(Path.Combine(dataDir, "device.log"), true) { AutoFlush = true });
+			log = TextWriter.Synchronized(new StreamWriter(new FileStream(Path.Combine(dataDir, "device.log"), FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true });
 			appAssemblies = AppAssemblies(app);
 			Assets = new AssetManager(assetsDir);
 			Resources = new Resources(this);
@@ -323,6 +323,11 @@ namespace Android.Hosting
 		internal void Toast(string text) { lock (toasts) toasts.Add(text); }
 		internal void Notify(int id, Notification n) { lock (notes) notes[id] = n; }
 		internal void CancelNotification(int? id) { lock (notes) { if (id == null) notes.Clear(); else notes.Remove(id.Value); } }
+		readonly Dictionary<object, string> playing = new Dictionary<object, string>();
+		readonly List<string> sounds = new List<string>();
+		internal void Play(object player, string file) { lock (playing) { if (file == null) playing.Remove(player); else playing[player] = file; } }
+		internal void Sound(string file) { lock (sounds) if (!sounds.Contains(file)) sounds.Add(file); }
+		string AudioName(string path) { return path.StartsWith(dataDir + "/") ? path.Substring(dataDir.Length + 1) : ShortName(path); }
 		List<Dialog> OpenDialogs { get { var top = Top; return dialogs.Where(d => d.IsShowing && (d.Context == top || !(d.Context is Activity))).ToList(); } }
 	}
 }

@@ -270,7 +270,9 @@ namespace Android.Hosting
 			if (g is AdapterView av) { Rows(av, ix, iy, iw, ih); return; }
 			int pos = 0;
 			var placed = new Dictionary<int, View>();
-			foreach (var c in g.children.ToList())
+			var kids = g.children.ToList();
+			// A RelativeLayout places the children laid out against siblings after the others, whatever their order (as Android does).
+			foreach (var c in kids.OrderBy(c => (c.LayoutParameters as RelativeLayout.LayoutParams)?.Rules.Take(9).Any(id => id > 0 && kids.Any(k => k.Id == id)) == true ? 1 : 0))
 			{
 				if (c.Visibility == ViewStates.Gone) continue;
 				int l, t, r, b; Margins(c, out l, out t, out r, out b);

@@ -13,12 +13,14 @@ namespace Android.OS
 	// The one UI thread: a queue of actions run in order of due time.
 	public sealed class Looper : Java.Lang.Object
 	{
-		class Item { public long Due, Seq; public Action Run; public object Owner; public int What = int.MinValue; }
+		class Item { public long Due, Seq; public Action Run; public object Owner; public int What = int.MinValue; public bool Periodic; }
 		readonly List<Item> queue = new List<Item>();
+		// Per posting code: when it last posted and how many posts in a row came less than a second apart.
+		readonly Dictionary<System.Reflection.MethodInfo, long[]> posts = new Dictionary<System.Reflection.MethodInfo, long[]>();
 		readonly Stopwatch clock = Stopwatch.StartNew();
 		readonly Action<System.Exception> onError;
 		Thread thread;
-		long seq, lastRun, lastDrain = -1000;
+		long seq, lastRun, lastTick = -1000, lastDrain = -1000;
 		internal Action Drained;
 		bool quit, busy;
 
@@ -42,7 +44,11 @@ namespace Android.OS
 		{
 			lock (queue)
 			{
-				queue.Add(new Item { Due = Now + Math.Max(0, delay), Seq = seq++, Run = run, Owner = owner, What = what });
+				// A repeating timer's tick (the same code posted again and again) is periodic, not work a command waits for.
+				long[] p = null;
+				if (owner != this && !posts.TryGetValue(run.Method, out p)) posts[run.Method] = p = new long[] { -1000, 0 };
+				if (p != null) { p[1] = Now - p[0] < 1000 ? p[1] + 1 : 0; p[0] = Now; }
+				queue.Add(new Item { Due = Now + Math.Max(0, delay), Seq = seq++, Run = run, Owner = owner, What = what, Periodic = p != null && p[1] >= 3 });
 				Monitor.PulseAll(queue);
 			}
 		}
@@ -63,10 +69,14 @@ namespace Android.OS
 			if (error != null) throw new AggregateException(error);
 		}
 
-		// Nothing due within horizon ms, nothing running, and nothing ran for the last quiet ms.
-		internal bool IsIdle(long horizon, long quiet)
+		// Nothing running, nothing ran for the last quiet ms, and nothing due within horizon ms but periodic ticks,
+		// which count as idle once the rest has been still for settle ms (time for the ticks to show what was done).
+		internal bool IsIdle(long horizon, long quiet, long settle)
 		{
-			lock (queue) return !busy && Now - lastRun >= quiet && !queue.Any(i => i.Due <= Now + horizon);
+			lock (queue)
+			{
+				return !busy && Now - lastRun >= quiet && queue.All(i => i.Periodic || i.Due > Now + horizon) && (Now - lastTick >= 1000 || Now - lastRun >= settle);
+			}
 		}
 
 		internal void Quit() { lock (queue) { quit = true; Monitor.PulseAll(queue); } }
@@ -86,12 +96,12 @@ namespace Android.OS
 						Monitor.Wait(queue, next == null ? 1000 : (int)Math.Max(1, next.Due - Now));
 					}
 					queue.Remove(next);
-					busy = true;
+					busy = !next.Periodic;
 				}
 				try { next.Run(); }
 				catch (ThreadAbortException) { Thread.ResetAbort(); }
 				catch (System.Exception e) { onError(e); }
-				finally { lock (queue) { busy = false; lastRun = Now; } }
+				finally { lock (queue) { if (next.Periodic) lastTick = Now; else { busy = false; lastRun = Now; } } }
 				// Like a frame: when nothing else is due, lay the screen out (at most every 30 ms).
 				bool drained;
 				lock (queue) drained = !queue.Any(i => i.Due <= Now);

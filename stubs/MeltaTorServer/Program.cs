@@ -245,7 +245,7 @@ namespace MeltaTorServer
 				if (me == null) return Error("Wrong e-mail or password");
 			}
 			else if (token != "")
-				me = accounts.FirstOrDefault(a => a.FbToken == token) ?? NewAccount("", "", "Facebook player", language);
+				me = accounts.FirstOrDefault(a => a.FbToken == token) ?? NewAccount("", "", token.StartsWith("fbtoken:") ? token.Substring(8) : "Facebook player", language);
 			if (me == null) return Error("Unknown account");
 			if (token != "" && !token.StartsWith("createnewaccount:")) me.FbToken = token;
 			me.LastUpdate = DateTime.UtcNow;

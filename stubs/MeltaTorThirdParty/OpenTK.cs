@@ -1,6 +1,7 @@
-// Stand-in for OpenTK for Xamarin.Android: GL ES 1.0 (its calls draw nothing; GenTextures hands out fresh names)
-// and AndroidGameView, whose own thread runs the code's load, resize, update and render frames at the rate asked.
+// Stand-in for OpenTK for Xamarin.Android: GL ES 1.0 (its calls draw nothing but are recorded per frame; GenTextures hands
+// out fresh names) and AndroidGameView, whose own thread runs the code's load, resize, update and render frames at the rate asked.
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using Android.Content;
 using Android.Runtime;
@@ -37,35 +38,86 @@ namespace OpenTK.Graphics.ES10
 	[Flags]
 	public enum ClearBufferMask { ColorBufferBit = 0x4000 }
 
+	// Draws nothing, but records each frame (from Clear on): every DrawArrays as the name of the bound texture (the file
+	// of the bitmap uploaded to it) and the box where the projection and modelview matrices (their 2-D part: Ortho,
+	// Translate, Scale, Rotate about z) put its vertices in the viewport, in pixels from the top left.
 	public static class GL
 	{
-		static int lastTexture;
+		struct M
+		{
+			public float A, B, C, D, E, F; // x' = A x + C y + E, y' = B x + D y + F
+			public static readonly M Identity = new M { A = 1, D = 1 };
+			public static M operator *(M m, M n)
+			{
+				return new M { A = m.A * n.A + m.C * n.B, B = m.B * n.A + m.D * n.B, C = m.A * n.C + m.C * n.D, D = m.B * n.C + m.D * n.D,
+					E = m.A * n.E + m.C * n.F + m.E, F = m.B * n.E + m.D * n.F + m.F };
+			}
+		}
+
+		static int lastTexture, vertexSize;
+		static uint bound;
+		static bool projecting;
+		static float[] vertices;
+		static readonly int[] viewport = new int[4];
+		static M projection = M.Identity, modelview = M.Identity;
+		static readonly Stack<M> pushed = new Stack<M>();
+		static readonly Dictionary<uint, string> names = new Dictionary<uint, string>();
+		internal static readonly List<string> Frame = new List<string>();
+
+		static GL()
+		{
+			Android.Opengl.GLUtils.Uploaded += b => { lock (names) names[bound] = System.IO.Path.GetFileNameWithoutExtension(b.Source); };
+		}
 
 		public static void GenTextures(int n, uint[] textures)
 		{
 			for (int i = 0; i < n; i++) textures[i] = (uint)Interlocked.Increment(ref lastTexture);
 		}
 
-		public static void Viewport(int x, int y, int width, int height) { }
-		public static void MatrixMode(All mode) { }
-		public static void LoadIdentity() { }
-		public static void Ortho(float left, float right, float bottom, float top, float zNear, float zFar) { }
+		public static void Viewport(int x, int y, int width, int height) { viewport[0] = x; viewport[1] = y; viewport[2] = width; viewport[3] = height; }
+		public static void MatrixMode(All mode) { projecting = mode == All.Projection; }
+		public static void LoadIdentity() { Set(M.Identity); }
+		static void Set(M m) { if (projecting) projection = m; else modelview = m; }
+		static void Apply(M m) { Set((projecting ? projection : modelview) * m); }
+		public static void Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+		{
+			Apply(new M { A = 2 / (right - left), D = 2 / (top - bottom), E = -(right + left) / (right - left), F = -(top + bottom) / (top - bottom) });
+		}
 		public static void Enable(All cap) { }
 		public static void Disable(All cap) { }
 		public static void BlendFunc(All sfactor, All dfactor) { }
-		public static void BindTexture(All target, uint texture) { }
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
+		public static void BindTexture(All target, uint texture) { bound = texture; }
+		public static void PushMatrix() { pushed.Push(projecting ? projection : modelview); }
+		public static void PopMatrix() { Set(pushed.Pop()); }
 		public static void EnableClientState(All array) { }
 		public static void FrontFace(All mode) { }
-		public static void VertexPointer(int size, All type, int stride, float[] pointer) { }
+		public static void VertexPointer(int size, All type, int stride, float[] pointer) { vertexSize = size; vertices = pointer; }
 		public static void TexCoordPointer(int size, All type, int stride, float[] pointer) { }
-		public static void Translate(float x, float y, float z) { }
-		public static void Scale(float x, float y, float z) { }
-		public static void Rotate(float angle, float x, float y, float z) { }
+		public static void Translate(float x, float y, float z) { Apply(new M { A = 1, D = 1, E = x, F = y }); }
+		public static void Scale(float x, float y, float z) { Apply(new M { A = x, D = y }); }
+		public static void Rotate(float angle, float x, float y, float z)
+		{
+			double r = angle * Math.PI / 180 * Math.Sign(z);
+			float c = (float)Math.Cos(r), s = (float)Math.Sin(r);
+			Apply(new M { A = c, B = s, C = -s, D = c });
+		}
 		public static void Color4(float red, float green, float blue, float alpha) { }
-		public static void DrawArrays(All mode, int first, int count) { }
-		public static void Clear(ClearBufferMask mask) { }
+		public static void DrawArrays(All mode, int first, int count)
+		{
+			if (vertices == null) return;
+			M m = projection * modelview;
+			float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+			for (int i = first; i < first + count; i++)
+			{
+				float x = vertices[i * vertexSize], y = vertices[i * vertexSize + 1];
+				float wx = viewport[0] + (m.A * x + m.C * y + m.E + 1) / 2 * viewport[2], wy = viewport[1] + (m.B * x + m.D * y + m.F + 1) / 2 * viewport[3];
+				x0 = Math.Min(x0, wx); x1 = Math.Max(x1, wx); y0 = Math.Min(y0, wy); y1 = Math.Max(y1, wy);
+			}
+			string name;
+			lock (names) if (!names.TryGetValue(bound, out name)) name = "texture " + bound;
+			Frame.Add(name + " @" + Math.Round(x0) + "," + Math.Round(viewport[1] + viewport[3] - y1) + " " + Math.Round(x1 - x0) + "x" + Math.Round(y1 - y0));
+		}
+		public static void Clear(ClearBufferMask mask) { Frame.Clear(); }
 		public static void TexParameter(All target, All pname, int param) { }
 		public static void TexEnv(All target, All pname, int param) { }
 	}
@@ -100,7 +152,8 @@ namespace OpenTK.Platform.Android
 		protected virtual void OnRenderFrame(FrameEventArgs e) { }
 
 		public void MakeCurrent() { }
-		public void SwapBuffers() { }
+		// The frame drawn is shown as the view's content description.
+		public void SwapBuffers() { ContentDescription = string.Join("; ", OpenTK.Graphics.ES10.GL.Frame); }
 
 		protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
 		{

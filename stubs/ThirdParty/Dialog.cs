@@ -43,7 +43,8 @@ namespace Android.Dialog
 		public bool Email { get; set; }
 
 		public EntryElement(string caption, string value) : base(caption) { this.value = value; }
-		public EntryElement(string caption, string hint, string value) : this(caption, value) { Hint = hint; }
+		// Argument orders as the callers give them: EntryElement (caption, value, hint), MultilineEntryElement (caption, hint, value).
+		public EntryElement(string caption, string value, string hint) : this(caption, value) { Hint = hint; }
 
 		public string Value
 		{
@@ -82,7 +83,7 @@ namespace Android.Dialog
 	public class MultilineEntryElement : EntryElement
 	{
 		public MultilineEntryElement(string caption, string value) : base(caption, value) { }
-		public MultilineEntryElement(string caption, string hint, string value) : base(caption, hint, value) { }
+		public MultilineEntryElement(string caption, string hint, string value) : base(caption, value, hint) { }
 
 		protected override void Configure(EditText entry)
 		{

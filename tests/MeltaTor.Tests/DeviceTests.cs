@@ -9,13 +9,13 @@ namespace MeltaTor.Tests
 	// MeltaTor started on the device stand-in (stubs/Android) against the server stand-in ServerJobsTests starts.
 	public class DeviceTests
 	{
-		internal static Device Start()
+		internal static Device Start(string data = null)
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
 			while (!Directory.Exists(Path.Combine(root, "MeltaTor", "Resources"))) root = Path.GetDirectoryName(root);
 			return Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),
-				Path.Combine(Path.GetTempPath(), "meltator-device-" + Guid.NewGuid().ToString("N")));
+				data ?? Path.Combine(Path.GetTempPath(), "meltator-device-" + Guid.NewGuid().ToString("N")));
 		}
 
 		internal static string Tap(Device device, string text)

@@ -37,7 +37,7 @@ namespace MeltaTor.Tests
 			BLService.ClearLogin();
 		}
 
-		static LoginData SignUp(string name)
+		internal static LoginData SignUp(string name)
 		{
 			BLService.ClearLogin();
 			string email = name + Guid.NewGuid().ToString("N") + "@example.org";

@@ -146,9 +146,8 @@ namespace MeltaTor.Droid.Views
 			OpenTK.Graphics.ES10.GL.Viewport(0, 0, Width, Height);
 			OpenTK.Graphics.ES10.GL.MatrixMode(OpenTK.Graphics.ES10.All.Projection);
 			OpenTK.Graphics.ES10.GL.LoadIdentity();
-			// Projection maps one unit to one pixel with the origin at the bottom-left; a drawn
-			// rectangle works in its own board coordinates through the DrawBitmap transform.
-			OpenTK.Graphics.ES10.GL.Ortho(0, this.Width, 0, this.Height, -100.0f, 100.0f);
+			// DrawBitmap places its quads in -1..1 view coordinates.
+			OpenTK.Graphics.ES10.GL.Ortho(-1, 1, -1, 1, -100.0f, 100.0f);
 			// switch back to the model view mode
 			OpenTK.Graphics.ES10.GL.MatrixMode(OpenTK.Graphics.ES10.All.Modelview);
 			OpenTK.Graphics.ES10.GL.LoadIdentity();
@@ -398,6 +397,7 @@ namespace MeltaTor.Droid.Views
 		
 		public override bool OnTouchEvent(Android.Views.MotionEvent e)
 		{
+			System.IO.File.AppendAllText("/tmp/h3-touch.txt", System.Diagnostics.Process.GetCurrentProcess().Id + " touch " + e.Action + " " + e.GetX() + "," + e.GetY() + " tile " + tile_x + "x" + tile_y + " m" + margin_y + " drag " + (controller == null ? "-" : controller.DragMode + " AX " + controller.AX) + " vis " + Visibility + "\n");
 			if ((e == null) || (controller == null))
 				return true;
 			if (e.Action == Android.Views.MotionEventActions.Down)
