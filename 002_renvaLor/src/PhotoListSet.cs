@@ -8,9 +8,9 @@ namespace renvaLor
 		voteselection,
 		// The newest photos first: the same list as recent.
 		New = recent,
-		// The names the Android layer uses; MyPhotos and Users are list kinds the core never makes.
+		// The names the Android layer uses; MyPhotos is a list kind the core never makes, Users the vote list VoteListView shows.
 		All = ranking, Highest = ranking, ListByTop = ranking, Recent = recent, ListByTime = recent,
-		Random = random, ListByRandom = random, ListByVote = voteselection, MyPhotos = 4, Users = 5
+		Random = random, ListByRandom = random, ListByVote = voteselection, MyPhotos = 4, Users = voteselection
 	}
 
 	/// <summary>

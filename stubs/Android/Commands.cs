@@ -16,7 +16,7 @@ namespace Android.Hosting
 {
 	public partial class Device
 	{
-		public const string Help = "commands: screen | tap <text or id> | type <id or hint> <text> | key <enter|search|back|del> | touch <x> <y> [<x2> <y2>] | back | pick <file> | open <url> | broadcast <action> [key=value ...] | wait <ms> | quit";
+		public const string Help = "commands: screen | tap <text or id> | type <id or hint (\"\" for none)> <text> | key <enter|search|back|del> | touch <x> <y> [<x2> <y2>] | back | pick <file> | open <url> | broadcast <action> [key=value ...] | wait <ms> | quit";
 
 		// Runs one command on the UI thread, waits until the queue is idle, and returns what happened (errors first).
 		public string Run(string line)
@@ -309,7 +309,7 @@ namespace Android.Hosting
 			{
 				string target = string.Join(" ", words.Take(k)).Trim('"'), text = string.Join(" ", words.Skip(k));
 				var fields = Visible(root).OfType<TextView>().ToList();
-				var tv = fields.OfType<EditText>().FirstOrDefault(f => Same(IdName(f), target) || Same(f.Hint, target))
+				var tv = fields.OfType<EditText>().FirstOrDefault(f => Same(IdName(f), target) || Same(f.Hint ?? "", target))
 					?? fields.FirstOrDefault(f => Same(IdName(f), target));
 				if (tv == null) continue;
 				if (!tv.Enabled) return "'" + target + "' is disabled";

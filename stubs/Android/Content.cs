@@ -204,6 +204,8 @@ namespace Android.Content
 				return p;
 			}
 		}
+		// A new app process reads its preferences from the files again.
+		internal static void Forget() { lock (open) open.Clear(); }
 		SharedPreferences(string file)
 		{
 			this.file = file;

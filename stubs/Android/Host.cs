@@ -102,6 +102,7 @@ namespace Android.Hosting
 			assetsDir = assetsDir ?? Find(dir, "Assets");
 			dataDir = Path.GetFullPath(dataDir ?? System.Environment.GetEnvironmentVariable("DEVICE_DATA") ?? Path.Combine(dir, "device-data"));
 			var d = new Device(asm, resDir, assetsDir == null ? null : Path.GetFullPath(assetsDir), dataDir);
+			SharedPreferences.Forget();
 			d.ui.Invoke(() =>
 			{
 				var appType = d.appAssemblies.SelectMany(Types).FirstOrDefault(t => t.IsSubclassOf(typeof(Application)) && !t.IsAbstract);
@@ -139,7 +140,14 @@ namespace Android.Hosting
 			try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
 		}
 
-		public void Stop() { ui.Quit(); if (Current == this) Current = null; }
+		// The app ends: its activities are destroyed first, so their timers and threads stop as with the app's process.
+		public void Stop()
+		{
+			try { ui.Invoke(() => { foreach (var a in stack.AsEnumerable().Reverse().ToList()) Destroy(a); }); }
+			catch (System.Exception e) { Report("main", e); }
+			ui.Quit();
+			if (Current == this) Current = null;
+		}
 
 		void Report(string where, System.Exception e)
 		{

@@ -356,7 +356,7 @@ namespace Android.Views
 					{
 						var c = children[i];
 						if (c.Visibility != ViewStates.Visible || e.RawX < c.frameX || e.RawX >= c.frameX + c.width || e.RawY < c.frameY || e.RawY >= c.frameY + c.height) continue;
-						if (c.DispatchTouchEvent(Local(e, c))) { touchTarget = c; System.IO.File.AppendAllText("/tmp/h3-touch.txt", System.Diagnostics.Process.GetCurrentProcess().Id + " took by " + c.GetType().Name + " " + c.frameX + "," + c.frameY + " " + c.width + "x" + c.height + "\n"); return true; }
+						if (c.DispatchTouchEvent(Local(e, c))) { touchTarget = c; return true; }
 					}
 			}
 			else if (touchTarget != null)

@@ -54,19 +54,27 @@ namespace OpenTK.Graphics.ES10
 			}
 		}
 
-		static int lastTexture, vertexSize;
-		static uint bound;
-		static bool projecting;
-		static float[] vertices;
-		static readonly int[] viewport = new int[4];
-		static M projection = M.Identity, modelview = M.Identity;
-		static readonly Stack<M> pushed = new Stack<M>();
-		static readonly Dictionary<uint, string> names = new Dictionary<uint, string>();
-		internal static readonly List<string> Frame = new List<string>();
+		// A GL context is current on one thread: each thread that draws has its own state.
+		class Context
+		{
+			public int VertexSize;
+			public uint Bound;
+			public bool Projecting;
+			public float[] Vertices;
+			public readonly int[] Viewport = new int[4];
+			public M Projection = M.Identity, Modelview = M.Identity;
+			public readonly Stack<M> Pushed = new Stack<M>();
+			public readonly Dictionary<uint, string> Names = new Dictionary<uint, string>();
+			public readonly List<string> Frame = new List<string>();
+		}
+		[ThreadStatic] static Context current;
+		static Context C { get { return current ?? (current = new Context()); } }
+		static int lastTexture;
+		internal static List<string> Frame { get { return C.Frame; } }
 
 		static GL()
 		{
-			Android.Opengl.GLUtils.Uploaded += b => { lock (names) names[bound] = System.IO.Path.GetFileNameWithoutExtension(b.Source); };
+			Android.Opengl.GLUtils.Uploaded += b => C.Names[C.Bound] = System.IO.Path.GetFileNameWithoutExtension(b.Source);
 		}
 
 		public static void GenTextures(int n, uint[] textures)
@@ -74,11 +82,11 @@ namespace OpenTK.Graphics.ES10
 			for (int i = 0; i < n; i++) textures[i] = (uint)Interlocked.Increment(ref lastTexture);
 		}
 
-		public static void Viewport(int x, int y, int width, int height) { viewport[0] = x; viewport[1] = y; viewport[2] = width; viewport[3] = height; }
-		public static void MatrixMode(All mode) { projecting = mode == All.Projection; }
+		public static void Viewport(int x, int y, int width, int height) { C.Viewport[0] = x; C.Viewport[1] = y; C.Viewport[2] = width; C.Viewport[3] = height; }
+		public static void MatrixMode(All mode) { C.Projecting = mode == All.Projection; }
 		public static void LoadIdentity() { Set(M.Identity); }
-		static void Set(M m) { if (projecting) projection = m; else modelview = m; }
-		static void Apply(M m) { Set((projecting ? projection : modelview) * m); }
+		static void Set(M m) { if (C.Projecting) C.Projection = m; else C.Modelview = m; }
+		static void Apply(M m) { Set((C.Projecting ? C.Projection : C.Modelview) * m); }
 		public static void Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
 		{
 			Apply(new M { A = 2 / (right - left), D = 2 / (top - bottom), E = -(right + left) / (right - left), F = -(top + bottom) / (top - bottom) });
@@ -86,12 +94,12 @@ namespace OpenTK.Graphics.ES10
 		public static void Enable(All cap) { }
 		public static void Disable(All cap) { }
 		public static void BlendFunc(All sfactor, All dfactor) { }
-		public static void BindTexture(All target, uint texture) { bound = texture; }
-		public static void PushMatrix() { pushed.Push(projecting ? projection : modelview); }
-		public static void PopMatrix() { Set(pushed.Pop()); }
+		public static void BindTexture(All target, uint texture) { C.Bound = texture; }
+		public static void PushMatrix() { C.Pushed.Push(C.Projecting ? C.Projection : C.Modelview); }
+		public static void PopMatrix() { Set(C.Pushed.Pop()); }
 		public static void EnableClientState(All array) { }
 		public static void FrontFace(All mode) { }
-		public static void VertexPointer(int size, All type, int stride, float[] pointer) { vertexSize = size; vertices = pointer; }
+		public static void VertexPointer(int size, All type, int stride, float[] pointer) { C.VertexSize = size; C.Vertices = pointer; }
 		public static void TexCoordPointer(int size, All type, int stride, float[] pointer) { }
 		public static void Translate(float x, float y, float z) { Apply(new M { A = 1, D = 1, E = x, F = y }); }
 		public static void Scale(float x, float y, float z) { Apply(new M { A = x, D = y }); }
@@ -104,20 +112,22 @@ namespace OpenTK.Graphics.ES10
 		public static void Color4(float red, float green, float blue, float alpha) { }
 		public static void DrawArrays(All mode, int first, int count)
 		{
-			if (vertices == null) return;
-			M m = projection * modelview;
+			Context g = C;
+			if (g.Vertices == null) return;
+			M m = g.Projection * g.Modelview;
+			int[] v = g.Viewport;
 			float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
 			for (int i = first; i < first + count; i++)
 			{
-				float x = vertices[i * vertexSize], y = vertices[i * vertexSize + 1];
-				float wx = viewport[0] + (m.A * x + m.C * y + m.E + 1) / 2 * viewport[2], wy = viewport[1] + (m.B * x + m.D * y + m.F + 1) / 2 * viewport[3];
+				float x = g.Vertices[i * g.VertexSize], y = g.Vertices[i * g.VertexSize + 1];
+				float wx = v[0] + (m.A * x + m.C * y + m.E + 1) / 2 * v[2], wy = v[1] + (m.B * x + m.D * y + m.F + 1) / 2 * v[3];
 				x0 = Math.Min(x0, wx); x1 = Math.Max(x1, wx); y0 = Math.Min(y0, wy); y1 = Math.Max(y1, wy);
 			}
 			string name;
-			lock (names) if (!names.TryGetValue(bound, out name)) name = "texture " + bound;
-			Frame.Add(name + " @" + Math.Round(x0) + "," + Math.Round(viewport[1] + viewport[3] - y1) + " " + Math.Round(x1 - x0) + "x" + Math.Round(y1 - y0));
+			if (!g.Names.TryGetValue(g.Bound, out name)) name = "texture " + g.Bound;
+			g.Frame.Add(name + " @" + Math.Round(x0) + "," + Math.Round(v[1] + v[3] - y1) + " " + Math.Round(x1 - x0) + "x" + Math.Round(y1 - y0));
 		}
-		public static void Clear(ClearBufferMask mask) { Frame.Clear(); }
+		public static void Clear(ClearBufferMask mask) { C.Frame.Clear(); }
 		public static void TexParameter(All target, All pname, int param) { }
 		public static void TexEnv(All target, All pname, int param) { }
 	}

@@ -91,18 +91,22 @@ namespace Com.Facebook.Widget
 		WebDialog(Context context, Bundle parameters) { this.context = context; this.parameters = parameters; }
 
 		// Answers the request id and the recipients as to[0], to[1], ...; cancel answers no values.
+		// Without "to", Facebook lets the user pick the friends: here they are typed, comma-separated.
 		public void Show()
 		{
 			string to = parameters.GetString("to") ?? "";
-			new AlertDialog.Builder(context)
+			EditText friends = new EditText(context) { Hint = "Facebook friends" };
+			AlertDialog.Builder dialog = new AlertDialog.Builder(context)
 				.SetTitle("Facebook")
-				.SetMessage("Send a request to " + to + ": " + parameters.GetString("message"))
-				.SetPositiveButton("Send", (s, e) =>
+				.SetMessage("Send a request to " + to + ": " + parameters.GetString("message"));
+			if (to == "") dialog.SetView(friends);
+			dialog.SetPositiveButton("Send", (s, e) =>
 				{
+					if (to == "") to = friends.Text;
 					Bundle values = new Bundle();
 					values.PutString("request", Guid.NewGuid().ToString("N"));
 					string[] ids = to.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-					for (int i = 0; i < ids.Length; i++) values.PutString("to[" + i + "]", ids[i]);
+					for (int i = 0; i < ids.Length; i++) values.PutString("to[" + i + "]", ids[i].Trim());
 					if (OnCompleteListener != null) OnCompleteListener.OnComplete(values, null);
 				})
 				.SetNegativeButton("Cancel", (s, e) =>

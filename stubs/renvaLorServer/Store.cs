@@ -447,7 +447,9 @@ namespace renvaLorServer
 						if (follow) Follows.Add(new Follow { Target = t, Follower = me.ID });
 						b.Add("UPDATE T_Invite SET Following=" + (follow ? 1 : 0) + " WHERE AccountID=" + t);
 					}
-					if (code == "changefollow" && Acc(Int(F(2))) != null) FollowRows(b, Int(F(2)), me);
+					// The account whose follows are sent back: the one named, else (0, as ProfileView sends) the target.
+					int read = Int(F(2)) != 0 ? Int(F(2)) : Int(F(0));
+					if (code == "changefollow" && Acc(read) != null) FollowRows(b, read, me);
 					return Ok(b);
 				}
 				case "createcontest":

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.Hosting;
 
@@ -15,6 +16,9 @@ namespace renvaLor.Tests
 			string data = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 			if (fresh && Directory.Exists(data)) Directory.Delete(data, true);
 			new ServerJobsTests();
+			// A new app process: the Facebook sign-in listeners that earlier starts' splash screens added are gone.
+			var listeners = typeof(renvaLor.Droid.Views.MainSplashView.SessionEvents).GetField("mAuthListeners", BindingFlags.NonPublic | BindingFlags.Static);
+			listeners.FieldType.GetMethod("Clear").Invoke(listeners.GetValue(null), null);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "renvaLor.dll");
 			while (!Directory.Exists(Path.Combine(root, "renvaLor", "Resources"))) root = Path.GetDirectoryName(root);
 			return Device.Start(app, Path.Combine(root, "renvaLor", "Resources"), Path.Combine(root, "renvaLor", "Assets"),

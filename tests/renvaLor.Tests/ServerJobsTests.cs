@@ -15,6 +15,8 @@ namespace renvaLor.Tests
 	public class ServerJobsTests
 	{
 		static readonly string Url = StartServer();
+		// The server stand-in, for tests that check what it holds.
+		internal static renvaLorServer.Server Server;
 		// Over 32 KB in Base64, the size at which Uri.EscapeDataString fails under Mono.
 		static readonly byte[] Image = Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray();
 
@@ -24,7 +26,7 @@ namespace renvaLor.Tests
 			probe.Start();
 			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
 			probe.Stop();
-			new renvaLorServer.Server(url).Start();
+			(Server = new renvaLorServer.Server(url)).Start();
 			return url;
 		}
 

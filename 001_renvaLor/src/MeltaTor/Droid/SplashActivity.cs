@@ -87,6 +87,9 @@ namespace MeltaTor.Droid {
                     
                     intent.PutExtra("startupcode", code);
                     SessionState.OpenWithLinkCode = code;
+                    // The code ("c:ID") is read as a notification's extra data, which opens that challenge once logged in.
+                    if (SessionState.NotificationMsg == null || SessionState.NotificationMsg.Length==0)
+                        SessionState.NotificationMsg = "ext\u0001"+code;
 				}
 				else
 				{

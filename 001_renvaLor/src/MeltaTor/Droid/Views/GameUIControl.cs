@@ -397,7 +397,6 @@ namespace MeltaTor.Droid.Views
 		
 		public override bool OnTouchEvent(Android.Views.MotionEvent e)
 		{
-			System.IO.File.AppendAllText("/tmp/h3-touch.txt", System.Diagnostics.Process.GetCurrentProcess().Id + " touch " + e.Action + " " + e.GetX() + "," + e.GetY() + " tile " + tile_x + "x" + tile_y + " m" + margin_y + " drag " + (controller == null ? "-" : controller.DragMode + " AX " + controller.AX) + " vis " + Visibility + "\n");
 			if ((e == null) || (controller == null))
 				return true;
 			if (e.Action == Android.Views.MotionEventActions.Down)

@@ -308,8 +308,8 @@ namespace renvaLor.Droid.Views
 						{
 							UIAlertView alert = new UIAlertView("", Translations.MSG("createcontest_sendinvite"), null, Translations.MSG("delete_yes"), new string[]{Translations.MSG("delete_no")});
 							alert.Clicked += delegate(object s, DialogClickEventArgs e) {
-								// Which == 0 is the first button, "yes".
-								if(e.Which == 0){	//Yes, send invitation
+								// Which == -1 is the OK button, "yes".
+								if(e.Which == -1){	//Yes, send invitation
 							    	this.Navigate("invite/" + createdContestID + "/1");
 								}else{
 							    	this.Navigate("photolist/all/"+createdContestID);
