@@ -8,9 +8,10 @@ namespace renvaLor
 		voteselection,
 		// The newest photos first: the same list as recent.
 		New = recent,
-		// The names the Android layer uses; MyPhotos is a list kind the core never makes, Users the vote list VoteListView shows.
+		// The names the Android layer uses; Users is the vote list VoteListView shows, MyPhotos the list type a vote there
+		// leaves on the contest (ReadListType), which PhotoListView does not take over.
 		All = ranking, Highest = ranking, ListByTop = ranking, Recent = recent, ListByTime = recent,
-		Random = random, ListByRandom = random, ListByVote = voteselection, MyPhotos = 4, Users = voteselection
+		Random = random, ListByRandom = random, ListByVote = voteselection, MyPhotos = voteselection, Users = voteselection
 	}
 
 	/// <summary>
