@@ -16,13 +16,13 @@ namespace renvaLor.Tests
 	public class DevicePhotoTests
 	{
 		// A valid 2x2 PNG.
-		static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFklEQVR4nGP4z8Dwn4GBgYGBgYGBAQBq3gP9eyuSjgAAAABJRU5ErkJggg==");
+		static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFUlEQVR42mM4wWB0IsWIAYhPnDACACTGBXmkudD1AAAAAElFTkSuQmCC");
 		static readonly string Pick = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pick.png");
 		string url;
 		renvaLorServer.Store store;
 
 		// A server stand-in of the test's own, with a contest whose photos are the members' (the first member makes it).
-		int Contest(string name, params string[] members)
+		void Contest(string name, params string[] members)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
@@ -50,40 +50,128 @@ namespace renvaLor.Tests
 				upload.Model.Annotation = member + "'s photo";
 				Assert.Equal("", upload.Upload());
 			}
-			return contest;
 		}
 
-		// The device, against this test's server, with a member signed up there (SIGN UP, terms accepted) on the contest list.
-		Device SignedUp(string name)
+		// The device against this test's server, with a member signed up there (SIGN UP, terms accepted), or logged in, on the contest list.
+		Device Started(string name, bool signUp = true)
 		{
 			var device = OnDevice.Start();
 			Environment.SetEnvironmentVariable("RENVALOR_SERVER", url);
-			device.Do("screen", "tap SIGN UP", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "type Your name: " + name,
-				"touch 350 160", "wait 1500", "tap Accept", "wait 1500");
+			if (signUp)
+				device.Do("screen", "tap SIGN UP", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "type Your name: " + name,
+					"touch 350 160", "wait 1500", "tap Accept", "wait 1500");
+			else
+				device.Do("screen", "tap LOG IN", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "tap LOG IN", "wait 1500", "tap Accept", "wait 1500");
 			return device;
 		}
 
-		// Touches the middle of the first view on the screen that shows the text (as a finger does, whatever is on top there).
+		// Touches the middle of the first view on the screen that shows the text or image (as a finger does, whatever is on top there).
 		static string Touch(Device device, string text)
 		{
 			string screen = device.Do("screen");
-			var m = Regex.Match(screen, "\"" + Regex.Escape(text) + "\".*? @(-?\\d+),(-?\\d+) (\\d+)x(\\d+)");
+			var m = Regex.Match(screen, Regex.Escape(text) + ".*? @(-?\\d+),(-?\\d+) (\\d+)x(\\d+)");
 			Assert.True(m.Success, text + " in " + screen);
 			Func<int, int> n = i => int.Parse(m.Groups[i].Value);
-			return device.Do("touch " + (n(1) + n(3) / 2) + " " + (n(2) + n(4) / 2), "wait 1000");
+			return device.Do("touch " + (n(1) + n(3) / 2) + " " + (n(2) + n(4) / 2), "wait 1500", "screen");
+		}
+
+		string Uid(string annotation) { return store.Photos.Single(p => p.Annotation == annotation).FileUID; }
+
+		[Fact]
+		public void PhotoListShowsTheContestsPhotosAndItsRules()
+		{
+			Contest("Cats", "Annie", "Benny");
+			var device = Started("Gustav");
+			try
+			{
+				string list = Touch(device, "\"Cats\"");
+				Assert.StartsWith("PhotoListView", list);
+				Assert.Contains(Uid("Annie's photo") + "_t.png", list);
+				Assert.Contains(Uid("Benny's photo") + "_t.png", list);
+				Assert.Contains("\"02\"", list);
+				Assert.Contains("Only cats", device.Do("tap RULES", "screen"));
+				string sorts = device.Do("tap PHOTOS", "touch 78 770", "screen");
+				Assert.Contains("RECENTLY ADDED", sorts);
+				Assert.Contains(Uid("Annie's photo"), device.Do("tap RECENTLY ADDED", "screen"));
+			}
+			finally
+			{
+				device.Stop();
+			}
 		}
 
 		[Fact]
 		public void UploadedPhotoGoesThroughTheMandatoryVoteIntoTheContest()
 		{
-			int contest = Contest("Dogs", "Ann", "Ben", "Cid", "Dan", "Eve", "Fay");
-			Console.SetOut(new StreamWriter(Environment.GetEnvironmentVariable("HOME") + ".console.txt") { AutoFlush = true });
-			var device = SignedUp("Gustav");
+			Contest("Dogs", "Annie", "Benny", "Cilla", "Danny", "Ellie", "Fanny");
+			var device = Started("Gustav");
 			try
 			{
-				Touch(device, "Dogs");
-				foreach (var c in new[]{"touch 240 760", "tap CHOOSE FROM YOUR GALLERY", "pick " + Pick, "wait 500",
-					"type Enter photo title here. Rex", "touch 240 760", "wait 2000", "touch 188 182", "wait 1500", "screen", "wait 1500", "screen"}) File.AppendAllText(Environment.GetEnvironmentVariable("HOME") + ".out.txt", "> " + c + "\n" + device.Do(c) + "\n");
+				Touch(device, "\"Dogs\"");
+				string vote = device.Do("touch 240 760", "tap CHOOSE FROM YOUR GALLERY", "pick " + Pick, "wait 500",
+					"type Enter photo title here. Rex", "touch 240 760", "wait 2000", "screen");
+				Assert.StartsWith("VoteListView", vote);
+				Assert.Contains("Pick the most beautiful photo to like (#1)", vote);
+				string list = Touch(device, "vote_corner.png");
+				Assert.StartsWith("PhotoListView", list);
+				Assert.Contains(Uid("Rex"), list);
+				Assert.Contains("\"07\"", list);
+				Assert.Equal(store.Accounts.Single(a => a.DisplayName == "Gustav").ID, store.Votes.Single().AccountID);
+			}
+			finally
+			{
+				device.Stop();
+			}
+		}
+
+		[Fact]
+		public void CarouselMovesVotesCommentsReportsDeletesAndShares()
+		{
+			Contest("Birds", "Zelda", "Annie");
+			var device = Started("Annie", false);
+			try
+			{
+				Touch(device, "\"Birds\"");
+				Assert.Contains("\"Zelda's photo\"", Touch(device, Uid("Zelda's photo")));
+				Assert.Contains("\"100\" image=Images/likes_btn.png", device.Do("touch 418 705", "wait 1500", "screen"));
+				string comments = device.Do("touch 42 705", "wait 1000", "type \"\" Lovely", "tap POST", "wait 1500", "screen");
+				Assert.Contains("\"\"Lovely\"\"", comments);
+				Assert.Contains("Do you wish to report", device.Do("touch 240 300 240 700", "wait 1000", "touch 61 603", "screen"));
+				Assert.StartsWith("ShareActivity", device.Do("tap Yes", "wait 1500", "touch 401 769", "tap SHARE VIA TWITTER", "screen"));
+				Assert.Contains("\"Annie's photo\"", device.Do("tap Send", "wait 1000", "touch 400 420 80 420", "wait 1000", "screen"));
+				Assert.Contains("Delete the photo?", device.Do("touch 61 603", "screen"));
+				device.Do("tap Yes", "wait 1500");
+
+				renvaLorServer.Photo zeldas = store.Photos.Single();
+				Assert.Equal("Zelda's photo", zeldas.Annotation);
+				Assert.Equal(1, zeldas.Reports);
+				Assert.Equal(zeldas.ID, store.Votes.Single().PhotoID);
+				Assert.Equal("Lovely", store.Comments.Single().Text);
+				Assert.Equal(1, store.Accounts.Single(a => a.DisplayName == "Annie").ShareTwitter);
+			}
+			finally
+			{
+				device.Stop();
+			}
+		}
+
+		[Fact]
+		public void PhotoViewShowsThePhotoAndTheLikesListItsLikers()
+		{
+			Contest("Owls", "Zelda");
+			var device = Started("Gustav");
+			try
+			{
+				Touch(device, "\"Owls\"");
+				Touch(device, Uid("Zelda's photo"));
+				string likes = device.Do("touch 418 705", "wait 1500", "touch 418 705", "wait 1500", "screen");
+				Assert.StartsWith("LikesListView", likes);
+				Assert.Contains("\"Gustav   less than minute ago\"", likes);
+				string photo = device.Do("back", "touch 240 420", "wait 1000", "screen");
+				Assert.StartsWith("PhotoView", photo);
+				Assert.Contains(Uid("Zelda's photo") + "_t5.png", photo);
+				Assert.Contains("\"By  Zelda\"", photo);
+				Assert.Contains("\"#1   100   0\"", photo);
 			}
 			finally
 			{
