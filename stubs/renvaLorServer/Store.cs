@@ -364,7 +364,7 @@ namespace renvaLorServer
 				{
 					string link = Guid.NewGuid().ToString("N").Substring(0, F(2) == "1" ? 6 : 16);
 					Links[link] = new[] { Int(F(0)), Int(F(1)) };
-					return "\x01evdavan://" + link;
+					return "\x01" + "evdavan://" + link;
 				}
 				case "loadprofiletemp":
 				{

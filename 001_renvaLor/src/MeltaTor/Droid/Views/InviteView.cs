@@ -579,7 +579,7 @@ namespace MeltaTor.Droid.Views
 					p.PutString ("message", string.Format(Translations.MSG("invite_cometocontest"), ""));
 				}
 			} else {
-				p.PutString ("message", Translations.MSG("invite_cometoevdavan"));
+				p.PutString ("message", Translations.MSG("invite_cometofuzzlines"));
 			}
 			// Comma-separated ids of the selected friends, e.g. friends 11 and 42 selected gives
 			// "11,42".
