@@ -334,7 +334,8 @@ namespace Android.Hosting
 			var f = Focused;
 			if (f != null && f.IsIn(Root))
 			{
-				if (f.DispatchKey(new KeyEvent(KeyEventActions.Down, code))) { f.DispatchKey(new KeyEvent(KeyEventActions.Up, code)); return ""; }
+				// As on Android, the key's release goes to the view focused then (none, if the press cleared the focus).
+				if (f.DispatchKey(new KeyEvent(KeyEventActions.Down, code))) { var g = Focused; if (g != null && g.IsIn(Root)) g.DispatchKey(new KeyEvent(KeyEventActions.Up, code)); return ""; }
 				if (code == Keycode.Enter && f is TextView tv && tv.OnEditorAction(tv.ImeOptions)) return "";
 			}
 			if (code == Keycode.Back) return Back();

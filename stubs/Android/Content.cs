@@ -210,7 +210,10 @@ namespace Android.Content
 		{
 			this.file = file;
 			if (!File.Exists(file)) return;
-			foreach (var e in XElement.Load(file).Elements())
+			// As Android's preferences writer, control characters are kept (written as character references).
+			XElement root;
+			using (var r = System.Xml.XmlReader.Create(file, new System.Xml.XmlReaderSettings { CheckCharacters = false })) root = XElement.Load(r);
+			foreach (var e in root.Elements())
 			{
 				string k = (string)e.Attribute("name"), v = (string)e.Attribute("value") ?? e.Value;
 				var inv = System.Globalization.CultureInfo.InvariantCulture;
@@ -255,9 +258,10 @@ namespace Android.Content
 				{
 					foreach (var e in edits) e(p.map);
 					var inv = System.Globalization.CultureInfo.InvariantCulture;
+					using (var w = System.Xml.XmlWriter.Create(p.file, new System.Xml.XmlWriterSettings { CheckCharacters = false, Indent = true }))
 					new XElement("map", p.map.Select(kv => new XElement(
 						kv.Value is int ? "int" : kv.Value is long ? "long" : kv.Value is bool ? "boolean" : kv.Value is float ? "float" : "string",
-						new XAttribute("name", kv.Key), new XAttribute("value", Convert.ToString(kv.Value, inv))))).Save(p.file);
+						new XAttribute("name", kv.Key), new XAttribute("value", Convert.ToString(kv.Value, inv))))).Save(w);
 				}
 				return true;
 			}

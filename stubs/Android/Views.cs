@@ -275,7 +275,8 @@ namespace Android.Views
 			FocusChanged(true);
 			return true;
 		}
-		public void ClearFocus() { if (Device.Current.Focused == this) { Device.Current.Focused = null; FocusChanged(false); } }
+		// As Android's ViewGroup.clearFocus, this also clears the focus of a view inside.
+		public void ClearFocus() { var f = Device.Current.Focused; if (f != null && f.IsIn(this)) { Device.Current.Focused = null; f.FocusChanged(false); } }
 		void FocusChanged(bool has) { focusListener?.OnFocusChange(this, has); FocusChange?.Invoke(this, new FocusChangeEventArgs(has)); }
 
 		public virtual View FindViewById(int id) { return id == Id && id != 0 ? this : null; }
