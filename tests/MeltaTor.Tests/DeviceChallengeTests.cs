@@ -153,14 +153,17 @@ namespace MeltaTor.Tests
 				device.Run("tap Log in");
 				Until(device, "Button \"INVITE FRIENDS\"");
 				device.Run("tap INVITE FRIENDS");
+				Until(device, "Search friends from Facebook");
 				device.Run("tap Search friends from Facebook");
+				Until(device, "Facebook friends");
 				device.Run("type Facebook friends gus,hal");
-				Assert.Contains("Come to play FuzzLines!", device.Run("screen"));
+				Assert.Contains("Come to play FuzzLines!", Until(device, "Come to play FuzzLines!"));
 				device.Run("tap Send");
 				Until(device, "Button \"INVITE FRIENDS\"");
 				Assert.Equal(new[] { "gus", "hal" }, OnServer("InvitedFB"));
 
 				device.Run("tap INVITE FRIENDS");
+				Until(device, "EMAIL");
 				device.Run("tap EMAIL");
 				device.Run("type \"\" pal@example.org");
 				device.Run("tap SEND INVITE");

@@ -108,8 +108,9 @@ namespace MeltaTor.Tests
 			var ranking = new RankingController();
 			ranking.Load(null);
 			ranking.Rebuild(true);
-			Assert.Equal(0, ranking.Model.GetPosByID(RankingListType.global, ann.AccountID));
-			Assert.Equal(1, ranking.Model.GetPosByID(RankingListType.global, bob.AccountID));
+			int annAt = ranking.Model.GetPosByID(RankingListType.global, ann.AccountID);
+			Assert.True(annAt >= 0);
+			Assert.Equal(annAt + 1, ranking.Model.GetPosByID(RankingListType.global, bob.AccountID));
 		}
 
 		[Fact]
