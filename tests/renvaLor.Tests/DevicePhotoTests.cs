@@ -58,10 +58,12 @@ namespace renvaLor.Tests
 			var device = OnDevice.Start();
 			Environment.SetEnvironmentVariable("RENVALOR_SERVER", url);
 			if (signUp)
-				device.Do("screen", "tap SIGN UP", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "type Your name: " + name,
-					"touch 350 160", "wait 1500", "tap Accept", "wait 1500");
+				device.Do("tap SIGN UP", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "type Your name: " + name, "touch 350 160");
 			else
-				device.Do("screen", "tap LOG IN", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "tap LOG IN", "wait 1500", "tap Accept", "wait 1500");
+				device.Do("tap LOG IN", "type Login e-mail: " + name + "@example.org", "type Password: secret12", "tap LOG IN");
+			device.Until("Accept");
+			device.Do("tap Accept");
+			device.Until("ContestListView");
 			return device;
 		}
 

@@ -21,8 +21,18 @@ namespace renvaLor.Tests
 			listeners.FieldType.GetMethod("Clear").Invoke(listeners.GetValue(null), null);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "renvaLor.dll");
 			while (!Directory.Exists(Path.Combine(root, "renvaLor", "Resources"))) root = Path.GetDirectoryName(root);
-			return Device.Start(app, Path.Combine(root, "renvaLor", "Resources"), Path.Combine(root, "renvaLor", "Assets"),
+			Device device = Device.Start(app, Path.Combine(root, "renvaLor", "Resources"), Path.Combine(root, "renvaLor", "Assets"),
 				data);
+			if (fresh) device.Until("Button \"SIGN UP\"");
+			return device;
+		}
+
+		// The screen once it shows the text (or after about 6 s, as it is then).
+		public static string Until(this Device device, string shown)
+		{
+			string screen;
+			for (int i = 0; !(screen = device.Run("screen")).Contains(shown) && i < 30; i++) device.Run("wait 200");
+			return screen;
 		}
 
 		// Runs each command; returns the answer to the last one.
