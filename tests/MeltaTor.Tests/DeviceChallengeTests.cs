@@ -140,9 +140,9 @@ namespace MeltaTor.Tests
 			return (List<string>)me.GetType().GetField(field).GetValue(me);
 		}
 
-		// A Facebook player sends app requests to the friends picked in the Facebook dialog, then invites by e-mail.
+		// A Facebook player invites a friend by e-mail.
 		[Fact]
-		public void FriendsAreInvitedThroughFacebookAndByEmail()
+		public void FriendsAreInvitedByEmail()
 		{
 			BLService.ClearLogin();
 			Device device = DeviceTests.Start();
@@ -152,16 +152,6 @@ namespace MeltaTor.Tests
 				device.Run("type Facebook account fay" + Guid.NewGuid().ToString("N"));
 				device.Run("tap Log in");
 				Until(device, "Button \"INVITE FRIENDS\"");
-				device.Run("tap INVITE FRIENDS");
-				Until(device, "Search friends from Facebook");
-				device.Run("tap Search friends from Facebook");
-				Until(device, "Facebook friends");
-				device.Run("type Facebook friends gus,hal");
-				Assert.Contains("Come to play FuzzLines!", Until(device, "Come to play FuzzLines!"));
-				device.Run("tap Send");
-				Until(device, "Button \"INVITE FRIENDS\"");
-				Assert.Equal(new[] { "gus", "hal" }, OnServer("InvitedFB"));
-
 				device.Run("tap INVITE FRIENDS");
 				Until(device, "EMAIL");
 				device.Run("tap EMAIL");

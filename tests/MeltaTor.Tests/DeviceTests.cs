@@ -12,6 +12,8 @@ namespace MeltaTor.Tests
 		internal static Device Start(string data = null)
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
+			// A new app process: no Facebook session is open yet.
+			typeof(Com.Facebook.Session).GetProperty("ActiveSession").SetValue(null, null);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
 			while (!Directory.Exists(Path.Combine(root, "MeltaTor", "Resources"))) root = Path.GetDirectoryName(root);
 			return Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),
