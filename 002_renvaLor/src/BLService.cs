@@ -644,6 +644,7 @@ namespace renvaLor
                         login.IsPublic = isPublic ? 1 : 0;
                         login.DetectLocation = detectLoc ? 1 : 0;
                         DbHelper.RunBatch(y1[1]);
+                        RefreshLoginCountryAndRegion();
                         LastUpdated = DateTime.Now;
                     }
                 }

@@ -207,8 +207,13 @@ namespace Android.Dialog
 				if (header.Parent is ViewGroup) ((ViewGroup)header.Parent).RemoveView(header);
 				return header;
 			}
-			return element.GetView(context, null, parent);
+			View own;
+			rows.TryGetValue(element, out own);
+			return rows[element] = element.GetView(context, own, parent);
 		}
+
+		// The row view each element made last, handed back to it as a list hands back a row of its kind.
+		readonly Dictionary<Element, View> rows = new Dictionary<Element, View>();
 	}
 
 	// A ListActivity-like screen whose list shows Root; before any layout is set, a list of its own is the content.

@@ -12,7 +12,6 @@ namespace Com.Facebook
 {
 	public class FacebookException : Exception
 	{
-		public FacebookException(string message) : base(message) { }
 	}
 
 	public enum AccessTokenSource { None, FacebookApplicationNative, FacebookApplicationWeb, WebView }
@@ -90,7 +89,7 @@ namespace Com.Facebook.Widget
 
 		WebDialog(Context context, Bundle parameters) { this.context = context; this.parameters = parameters; }
 
-		// Answers the request id and the recipients as to[0], to[1], ...; cancel answers no values.
+		// Answers the request id and the recipients as to[0], to[1], ...; cancel answers values without a request id.
 		// Without "to", Facebook lets the user pick the friends: here they are typed, comma-separated.
 		public void Show()
 		{
@@ -111,7 +110,7 @@ namespace Com.Facebook.Widget
 				})
 				.SetNegativeButton("Cancel", (s, e) =>
 				{
-					if (OnCompleteListener != null) OnCompleteListener.OnComplete(null, new Com.Facebook.FacebookException("User canceled"));
+					if (OnCompleteListener != null) OnCompleteListener.OnComplete(new Bundle(), null);
 				})
 				.Show();
 		}

@@ -198,7 +198,7 @@ namespace renvaLorServer
 			foreach (Contest c in Contests.Where(c => Visible(c, me) || c.ID == ensureContest))
 				ContestData(b, c, me, 0);
 			int[] link;
-			if (linkcode.StartsWith("evdavan://")) linkcode = linkcode.Substring(10);
+			if (linkcode.StartsWith("camorka://")) linkcode = linkcode.Substring(10);
 			if (Links.TryGetValue(linkcode, out link))
 			{
 				Contest c = Contests.FirstOrDefault(x => x.ID == link[0]);
@@ -364,7 +364,7 @@ namespace renvaLorServer
 				{
 					string link = Guid.NewGuid().ToString("N").Substring(0, F(2) == "1" ? 6 : 16);
 					Links[link] = new[] { Int(F(0)), Int(F(1)) };
-					return "\x01" + "evdavan://" + link;
+					return "\x01" + "camorka://" + link;
 				}
 				case "loadprofiletemp":
 				{

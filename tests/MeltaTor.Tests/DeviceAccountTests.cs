@@ -21,7 +21,8 @@ namespace MeltaTor.Tests
 
 		static string FacebookSignIn(Device device, string name)
 		{
-			return Run(device, "tap Sign in with Facebook (free)", "type Facebook account " + name, "tap Log in", "wait 1500");
+			Assert.StartsWith("TermsOfServiceView", Run(device, "tap Sign in with Facebook (free)", "type Facebook account " + name, "tap Log in", "wait 1500"));
+			return Run(device, "tap Accept", "wait 1500");
 		}
 
 		[Fact]
@@ -84,11 +85,12 @@ namespace MeltaTor.Tests
 		[Fact]
 		public void SettingsSaveRegionAndProfileAndAskForAPasswordLink()
 		{
-			Assert.Equal("", BLService.ValidateConnectionAndSetupDatabase("hal" + Guid.NewGuid().ToString("N") + "@example.org", "secret", "createnewaccount:Hal", "", ""));
+			ServerJobsTests.SignUp("Hal");
 			Device device = DeviceTests.Start();
 			try
 			{
-				Run(device, "wait 1500", "tap ACCOUNT AND SETTINGS", "wait 500", "tap Country:", "tap Finland", "wait 1000", "tap Nearest city:", "tap Uusimaa", "type Name Hal Halonen");
+				Assert.Contains("Button \"SAVE\" image=Images/button_back.png (disabled)", Run(device, "wait 1500", "tap ACCOUNT AND SETTINGS", "wait 500", "tap Country:", "tap Finland", "wait 1000"));
+				Run(device, "tap Nearest city:", "tap Uusimaa", "type Name Hal Halonen");
 				Assert.StartsWith("MenuView", Run(device, "tap SAVE", "wait 1500"));
 				Assert.Equal(2, BLService.login.CountryID);
 				Assert.Equal(3, BLService.login.RegionID);
@@ -103,18 +105,30 @@ namespace MeltaTor.Tests
 			}
 		}
 
-		// A new account first accepts the terms of service, then reaches the menu, whose help opens the help page.
+		// A new account is asked to accept the terms of service, again on the next start after declining, then reaches
+		// the menu, whose help opens the help page.
 		[Fact]
 		public void SignUpAsksToAcceptTheTermsThenHelpOpens()
 		{
-			Device device = DeviceTests.Start();
+			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ivy" + Guid.NewGuid().ToString("N"));
+			Device device = DeviceTests.Start(data);
 			try
 			{
 				string terms = Run(device, "tap SIGN UP (free)", "type Login e-mail: ivy" + Guid.NewGuid().ToString("N") + "@example.org",
 					"type Password: secret1", "type Your name: Ivy Ives", "touch 360 402", "wait 1500");
 				Assert.StartsWith("TermsOfServiceView", terms);
-				Assert.Contains("Button \"Decline\"", terms);
 				Assert.Null(BLService.login.AcceptedEULA);
+				Assert.StartsWith("MainSplashView", Run(device, "tap Decline"));
+			}
+			finally
+			{
+				device.Stop();
+			}
+			BLService.login = null;
+			device = DeviceTests.Start(data);
+			try
+			{
+				Assert.StartsWith("TermsOfServiceView", Run(device, "wait 1500"));
 				Assert.StartsWith("MenuView", Run(device, "tap Accept", "wait 1500"));
 				Assert.NotNull(BLService.login.AcceptedEULA);
 				Assert.Contains("WebView \"http://www.helppages.example/help.html\"", Run(device, "tap HELP"));

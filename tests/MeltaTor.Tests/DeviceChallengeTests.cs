@@ -98,6 +98,12 @@ namespace MeltaTor.Tests
 				string scores = Until(device, "Score: 700");
 				Assert.Contains("TextView \"current leader\"\n      TextView \"BOB\"\n      TextView \"700\"", scores);
 				Assert.Contains("TextView \"ANN\"\n        TextView \"Score: 500\"", scores);
+				// PLAY there, with an unfinished game saved, asks first: "Yes" drops it and starts the challenge.
+				Helper.SaveSettings("LastGame", new GameState { GameSeed = 1, Score = 20 }.Serialize());
+				device.Run("tap PLAY");
+				Until(device, "Continue?");
+				device.Run("tap Yes");
+				Assert.Contains("TextView \"Bob  700\"", Until(device, "THIS IS A CHALLENGE GAME"));
 			}
 			finally
 			{
@@ -140,9 +146,10 @@ namespace MeltaTor.Tests
 			return (List<string>)me.GetType().GetField(field).GetValue(me);
 		}
 
-		// A Facebook player invites a friend by e-mail.
+		// A Facebook player sends app requests to the friends picked in the Facebook dialog (after cancelling it once),
+		// then invites by e-mail.
 		[Fact]
-		public void FriendsAreInvitedByEmail()
+		public void FriendsAreInvitedThroughFacebookAndByEmail()
 		{
 			BLService.ClearLogin();
 			Device device = DeviceTests.Start();
@@ -151,7 +158,23 @@ namespace MeltaTor.Tests
 				device.Run("tap Sign in with Facebook (free)");
 				device.Run("type Facebook account fay" + Guid.NewGuid().ToString("N"));
 				device.Run("tap Log in");
+				Until(device, "Accept");
+				device.Run("tap Accept");
 				Until(device, "Button \"INVITE FRIENDS\"");
+				device.Run("tap INVITE FRIENDS");
+				Until(device, "Search friends from Facebook");
+				device.Run("tap Search friends from Facebook");
+				Until(device, "Facebook friends");
+				device.Run("tap Cancel");
+				Assert.Contains("Request cancelled", Until(device, "Request cancelled"));
+				device.Run("tap Search friends from Facebook");
+				Until(device, "Facebook friends");
+				device.Run("type Facebook friends gus,hal");
+				Assert.Contains("Come to play FuzzLines!", Until(device, "Come to play FuzzLines!"));
+				device.Run("tap Send");
+				Until(device, "Button \"INVITE FRIENDS\"");
+				Assert.Equal(new[] { "gus", "hal" }, OnServer("InvitedFB"));
+
 				device.Run("tap INVITE FRIENDS");
 				Until(device, "EMAIL");
 				device.Run("tap EMAIL");

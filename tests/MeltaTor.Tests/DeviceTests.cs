@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.Hosting;
 using Xunit;
@@ -12,8 +13,11 @@ namespace MeltaTor.Tests
 		internal static Device Start(string data = null)
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
-			// A new app process: no Facebook session is open yet.
+			// A new app process: no Facebook session is open yet, and the sign-in listeners that earlier starts' splash
+			// screens added are gone.
 			typeof(Com.Facebook.Session).GetProperty("ActiveSession").SetValue(null, null);
+			var listeners = typeof(MeltaTor.Droid.Views.MainSplashView.SessionEvents).GetField("mAuthListeners", BindingFlags.NonPublic | BindingFlags.Static);
+			listeners.FieldType.GetMethod("Clear").Invoke(listeners.GetValue(null), null);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
 			while (!Directory.Exists(Path.Combine(root, "MeltaTor", "Resources"))) root = Path.GetDirectoryName(root);
 			return Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),

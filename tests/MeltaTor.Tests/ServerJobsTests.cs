@@ -42,6 +42,9 @@ namespace MeltaTor.Tests
 			BLService.ClearLogin();
 			string email = name + Guid.NewGuid().ToString("N") + "@example.org";
 			Assert.Equal("", BLService.ValidateConnectionAndSetupDatabase(email, "secret", "createnewaccount:" + name, "", ""));
+			// The terms are accepted, as on the terms screen.
+			Assert.Equal("", BLService.SendAcceptEULA());
+			BLService.login.AcceptedEULA = DateTime.Now;
 			return BLService.login;
 		}
 

@@ -142,7 +142,9 @@ namespace renvaLor.Tests
 				Assert.StartsWith("ShareActivity", device.Do("tap Yes", "wait 1500", "touch 401 769", "tap SHARE VIA TWITTER", "screen"));
 				Assert.Contains("\"Annie's photo\"", device.Do("tap Send", "wait 1000", "touch 400 420 80 420", "wait 1000", "screen"));
 				Assert.Contains("Delete the photo?", device.Do("touch 61 603", "screen"));
-				device.Do("tap Yes", "wait 1500");
+				string after = device.Do("tap Yes", "wait 1500", "screen");
+				Assert.Contains("\"Zelda's photo\"", after);
+				Assert.DoesNotContain("\"Annie's photo\"", after);
 
 				renvaLorServer.Photo zeldas = store.Photos.Single();
 				Assert.Equal("Zelda's photo", zeldas.Annotation);

@@ -22,7 +22,7 @@ namespace renvaLor.Tests
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
 			new ServerJobsTests();
-			string data = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			string data = OnDevice.Data();
 			Directory.Delete(data, true);
 			Directory.CreateDirectory(data);
 			File.WriteAllBytes(Pick, Png);
@@ -170,9 +170,13 @@ namespace renvaLor.Tests
 				Assert.StartsWith("ContestListView", device.Do("tap SAVE", "wait 1500", "screen"));
 
 				device.Do("tap Settings", "wait 1000", "tap Notification settings", "wait 500", "tap checkbox1", "tap checkbox1");
-				Assert.StartsWith("SettingsView", device.Do("tap SAVE", "wait 1500", "screen"));
+				settings = device.Do("tap SAVE", "wait 1500", "screen");
+				Assert.StartsWith("SettingsView", settings);
+				Assert.Contains("\"Country:  Estonia\"", settings);
+				Assert.Contains("\"Nearest city:  Harju\"", settings);
+				Assert.StartsWith("ContestListView", device.Do("tap SAVE", "wait 1500", "screen"));
 
-				device.Do("back", "tap My Profile", "wait 1500", "tap edit_navbtn", "tap Change password");
+				device.Do("tap My Profile", "wait 1500", "tap edit_navbtn", "tap Change password");
 				Assert.Contains("Password change link was sent to e-mail!", device.Do("tap SEND", "wait 1500", "screen"));
 			}
 			finally
@@ -182,6 +186,7 @@ namespace renvaLor.Tests
 			bool deleted;
 			Assert.Equal("", BLService.ValidateConnectionAndSetupDatabase(me.Email, "secret12", "", "", "", out deleted));
 			Assert.Equal("Harju", BLService.login.LocationName);
+			Assert.NotEqual(0, BLService.login.RegionID);
 			Assert.Equal(0, BLService.login.IsPublic);
 			Assert.Equal(63 - 1 - 2, BLService.login.NotificationFlags);
 		}
@@ -239,13 +244,13 @@ namespace renvaLor.Tests
 			Member(Unique("Bob"));
 			int contest = ContestWithPhoto(name, false);
 			string link = BLService.GetCryptedLink(contest, 0, true);
-			Assert.StartsWith("evdavan://", link);
+			Assert.StartsWith("camorka://", link);
 			Member(Unique("Carol"));
 			var device = Resumed();
 			try
 			{
 				Assert.DoesNotContain(name, device.Do("screen"));
-				string screen = device.Do("back", "back", "open camorka://" + link.Substring("evdavan://".Length), "wait 3000", "screen");
+				string screen = device.Do("back", "back", "open " + link, "wait 3000", "screen");
 				Assert.StartsWith("PhotoListView", screen);
 				Assert.Contains(name.ToUpper(), screen);
 			}

@@ -13,7 +13,7 @@ namespace renvaLor.Tests
 		public static Device Start(bool fresh = true)
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
-			string data = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			string data = Data();
 			if (fresh && Directory.Exists(data)) Directory.Delete(data, true);
 			new ServerJobsTests();
 			// A new app process: the Facebook sign-in listeners that earlier starts' splash screens added are gone.
@@ -25,6 +25,16 @@ namespace renvaLor.Tests
 				data);
 			if (fresh) device.Until("Button \"SIGN UP\"");
 			return device;
+		}
+
+		// The app keeps its data in the home folder; test.runsettings makes that a folder of the tests' own,
+		// the only one they delete. Run otherwise, they stop here and leave the home folder alone.
+		public static string Data()
+		{
+			string data = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			if (Path.GetFileName(data) != "renvaLor.Tests.home")
+				throw new InvalidOperationException("Run the tests with test.runsettings (HOME=/tmp/renvaLor.Tests.home), not in " + data);
+			return data;
 		}
 
 		// The screen once it shows the text (or after about 6 s, as it is then).

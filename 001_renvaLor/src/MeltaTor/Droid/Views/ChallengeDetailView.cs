@@ -180,8 +180,8 @@ namespace MeltaTor.Droid.Views
 				{
 					UIAlertView dialog = new UIAlertView("", Translations.MSG("game_losescore"), null, Translations.MSG("no"), new string[] { Translations.MSG("yes") });
 					dialog.Clicked += delegate (object s, DialogClickEventArgs ev) {
-						// Any button other than the negative one counts as yes.
-						if (ev.Which != (int)DialogButtonType.Negative) // yes
+						// UIAlertView makes the extra button ("yes") the negative one.
+						if (ev.Which == (int)DialogButtonType.Negative) // yes
 						{
 							// The saved game is cleared before navigating, so the confirmation is
 							// asked only once.

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Threading;
 using Android.App;
-using Android.Content;
 using Android.Content.PM;
 using Android.Dialog;
 using Android.Graphics.Drawables;
@@ -161,14 +160,6 @@ namespace MeltaTor.Droid.Views
                     return;
                 }
                 progressDialog.DismissWithClickedButtonIndex(-1, true);
-                // Terms not yet accepted: the terms screen opens the menu once they are.
-                if (BLService.login != null && !BLService.login.AcceptedEULA.HasValue)
-                {
-                    Intent intent = new Intent(this, typeof(TermsOfServiceView));
-                    intent.PutExtra("requiredAccept", true);
-                    StartActivity(intent);
-                    return;
-                }
                 // Only a successful login opens the menu.
                 MXContainer.Navigate(null, "menu");
             });

@@ -194,6 +194,15 @@ namespace MeltaTor.Droid.Views
             waitView.Hidden = true;
             waitView.StopAnimating();
             base.OnResume();
+            // A signed-in player (not a guest) who has not accepted the terms is asked first: accepting opens
+            // the menu again, declining leaves it.
+            if (BLService.login != null && !BLService.login.AcceptedEULA.HasValue)
+            {
+                Intent intent = new Intent(this, typeof(TermsOfServiceView));
+                intent.PutExtra("requiredAccept", true);
+                StartActivity(intent);
+                Finish();
+            }
         }
 
         public override void Render()

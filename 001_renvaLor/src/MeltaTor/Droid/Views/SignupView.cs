@@ -152,14 +152,6 @@ namespace MeltaTor.Droid.Views
 					new UIAlertView ("", ret, null, "OK", null).Show (this);
 				} else {
 					progressDialog.DismissWithClickedButtonIndex (-1, true);
-					// A new account has not accepted the terms yet: the terms screen opens the menu
-					// once they are accepted.
-					if (BLService.login != null && !BLService.login.AcceptedEULA.HasValue) {
-						Intent intent = new Intent (this, typeof(TermsOfServiceView));
-						intent.PutExtra ("requiredAccept", true);
-						StartActivity (intent);
-						return;
-					}
 					// Success goes to the menu; the activity is declared NoHistory, so it leaves
 					// the back stack.
 					MXContainer.Navigate (null, "menu");

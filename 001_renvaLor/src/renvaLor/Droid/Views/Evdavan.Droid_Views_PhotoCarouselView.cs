@@ -1096,7 +1096,7 @@ namespace renvaLor.Droid.Views
 			}
 			try
 			{
-				if (ImageIndex > Model.GetCount(Controller.ListType)) 
+				if (ImageIndex >= Model.GetCount(Controller.ListType)) 
 					ImageIndex = Model.GetCount(Controller.ListType)-1;
 				if (ImageIndex < 0) 
 				{
@@ -1584,9 +1584,9 @@ namespace renvaLor.Droid.Views
 							string link = BLService.GetCryptedLink(onPhoto.ContestID, onPhoto.ID, false);
 							// The share is posted only for links using the app scheme. The scheme
 							// prefix is stripped before the link is embedded in the web URL.
-							if (link.StartsWith("evdavan"))
+							if (link.StartsWith("camorka"))
 								MainSplashView.PostUserWall ( this, Model.contest.DisplayName, onPhoto.Annotation, Translations.MSG("evdavan_quote" + rndID), 
-									"http://www.photocontest.example/api/showlink.php?l=" + link.Replace("evdavan://",""), HttpSender.GetPhotoLink(onPhoto.ContestID, onPhoto.FileUID, onPhoto.FileType, "") );
+									"http://www.photocontest.example/api/showlink.php?l=" + link.Replace("camorka://",""), HttpSender.GetPhotoLink(onPhoto.ContestID, onPhoto.FileUID, onPhoto.FileType, "") );
 							Rebuild(0);
 							overlay.RemoveFromSuperview();
 						}

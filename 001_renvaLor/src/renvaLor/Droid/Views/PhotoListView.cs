@@ -555,12 +555,12 @@ namespace renvaLor.Droid.Views
                         if (setPhoto != null)
                         {
                             Random lrand = new Random();
-                            // Random.Next(1, 10) returns 1 to 9, so the key is camorka_quote1 up
-                            // to camorka_quote9.
+                            // Random.Next(1, 10) returns 1 to 9, so the key is evdavan_quote1 up
+                            // to evdavan_quote9.
                             int quoteIndex = lrand.Next(1, 10);
                             String setCc = BLService.GetCryptedLink(setPhoto.ContestID, setPhoto.ID,false);
                             if (setCc.StartsWith("camorka"))
-                                MainSplashView.PostUserWall(this, Model.contest.DisplayName, setPhoto.Annotation, Translations.MSG("camorka_quote" + quoteIndex), "http://www.photocontest.example/api/showlink.php?l=" + setCc.Replace("camorka://", ""), HttpSender.GetPhotoLink(setPhoto.ContestID, setPhoto.FileUID, setPhoto.FileType, "", false));
+                                MainSplashView.PostUserWall(this, Model.contest.DisplayName, setPhoto.Annotation, Translations.MSG("evdavan_quote" + quoteIndex), "http://www.photocontest.example/api/showlink.php?l=" + setCc.Replace("camorka://", ""), HttpSender.GetPhotoLink(setPhoto.ContestID, setPhoto.FileUID, setPhoto.FileType, "", false));
                             overlay.RemoveFromSuperview();
                         }
                     };
