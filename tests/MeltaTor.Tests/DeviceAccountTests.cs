@@ -25,12 +25,29 @@ namespace MeltaTor.Tests
 			return Run(device, "tap Accept", "wait 1500");
 		}
 
+		// Runs each step on a start of the app with the same data; the login in memory goes with each app process.
+		static void Starts(string data, params Action<Device>[] steps)
+		{
+			foreach (Action<Device> step in steps)
+			{
+				BLService.login = null;
+				Device device = DeviceTests.Start(data);
+				try
+				{
+					step(device);
+				}
+				finally
+				{
+					device.Stop();
+				}
+			}
+		}
+
 		[Fact]
 		public void WrongPasswordIsShownFacebookSignsInAndASecondStartResumes()
 		{
 			string name = "Fay" + Guid.NewGuid().ToString("N").Substring(0, 6), data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
-			Device device = DeviceTests.Start(data);
-			try
+			Starts(data, device =>
 			{
 				string login = Run(device, "tap LOG IN", "type Login e-mail: nobody@example.org", "type Password: guess", "touch 360 336", "wait 1000");
 				Assert.Contains("Wrong e-mail or password", login);
@@ -39,22 +56,11 @@ namespace MeltaTor.Tests
 				Assert.Equal(name, BLService.login.DisplayName);
 				device.Run("tap START NEW GAME");
 				device.Run("back");
-			}
-			finally
-			{
-				device.Stop();
-			}
-			BLService.login = null;
-			device = DeviceTests.Start(data);
-			try
+			}, device =>
 			{
 				Assert.Contains("Button \"CONTINUE", Run(device, "wait 1500"));
 				Assert.Equal(name, BLService.login.DisplayName);
-			}
-			finally
-			{
-				device.Stop();
-			}
+			});
 		}
 
 		[Fact]
@@ -110,33 +116,20 @@ namespace MeltaTor.Tests
 		[Fact]
 		public void SignUpAsksToAcceptTheTermsThenHelpOpens()
 		{
-			string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ivy" + Guid.NewGuid().ToString("N"));
-			Device device = DeviceTests.Start(data);
-			try
+			Starts(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ivy" + Guid.NewGuid().ToString("N")), device =>
 			{
 				string terms = Run(device, "tap SIGN UP (free)", "type Login e-mail: ivy" + Guid.NewGuid().ToString("N") + "@example.org",
 					"type Password: secret1", "type Your name: Ivy Ives", "touch 360 402", "wait 1500");
 				Assert.StartsWith("TermsOfServiceView", terms);
 				Assert.Null(BLService.login.AcceptedEULA);
 				Assert.StartsWith("MainSplashView", Run(device, "tap Decline"));
-			}
-			finally
-			{
-				device.Stop();
-			}
-			BLService.login = null;
-			device = DeviceTests.Start(data);
-			try
+			}, device =>
 			{
 				Assert.StartsWith("TermsOfServiceView", Run(device, "wait 1500"));
 				Assert.StartsWith("MenuView", Run(device, "tap Accept", "wait 1500"));
 				Assert.NotNull(BLService.login.AcceptedEULA);
 				Assert.Contains("WebView \"http://www.helppages.example/help.html\"", Run(device, "tap HELP"));
-			}
-			finally
-			{
-				device.Stop();
-			}
+			});
 		}
 	}
 }
