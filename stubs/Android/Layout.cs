@@ -316,7 +316,7 @@ namespace Android.Hosting
 		static void Rows(AdapterView av, int x, int y, int w, int h)
 		{
 			int divider = (av as ListView)?.DividerHeight ?? 0, top = 0;
-			if (!av.Dirty && av.Filled == Tuple.Create(w, h, av.FirstVisiblePosition))
+			if (!av.Dirty && Equals(av.Filled, Tuple.Create(w, h, av.FirstVisiblePosition)))
 			{
 				foreach (var row in av.children) { var s = Measure(row, w, h, true); Place(row, x, y + top, s.Item1, s.Item2); top += s.Item2 + divider; }
 				return;

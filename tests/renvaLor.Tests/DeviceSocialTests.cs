@@ -109,7 +109,7 @@ namespace renvaLor.Tests
 		public void FeedShowsFriendsPhotosAndFollowingListsThem()
 		{
 			LoginData bob = Member(Unique("Bob"));
-			ContestWithPhoto(Unique("Quay"));
+			int contest = ContestWithPhoto(Unique("Quay"));
 			LoginData me = Member(Unique("Carol"));
 			Assert.Equal("", BLService.SendFollow(bob.AccountID, me.AccountID, bob.AccountID, true));
 			var device = Resumed();
@@ -118,6 +118,7 @@ namespace renvaLor.Tests
 				string feed = device.Do("tap navbar_menu", "tap Activity Feed", "wait 1500", "screen");
 				Assert.StartsWith("FeedListView", feed);
 				Assert.Contains(bob.DisplayName, feed);
+				Assert.Matches("Button image=.*/images/" + contest + "_", device.Until("/images/" + contest + "_"));
 
 				device.Do("back", "tap My Profile", "wait 1500");
 				string follows = Touch(device, "0 FOLLOWERS");
