@@ -44,9 +44,10 @@ namespace Android.OS
 		{
 			lock (queue)
 			{
-				// A repeating timer's tick (the same code posted again and again) is periodic, not work a command waits for.
+				// A repeating timer's tick (the same code posted again and again) is periodic, not work a command waits for;
+				// an animation's end (one for each animation, however many run) is not.
 				long[] p = null;
-				if (owner != this && !posts.TryGetValue(run.Method, out p)) posts[run.Method] = p = new long[] { -1000, 0 };
+				if (owner != this && !(owner is Views.Animations.Animation) && !posts.TryGetValue(run.Method, out p)) posts[run.Method] = p = new long[] { -1000, 0 };
 				if (p != null) { p[1] = Now - p[0] < 1000 ? p[1] + 1 : 0; p[0] = Now; }
 				queue.Add(new Item { Due = Now + Math.Max(0, delay), Seq = seq++, Run = run, Owner = owner, What = what, Periodic = p != null && p[1] >= 3 });
 				Monitor.PulseAll(queue);

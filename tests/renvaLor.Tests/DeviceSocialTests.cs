@@ -23,7 +23,7 @@ namespace renvaLor.Tests
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
 			new ServerJobsTests();
 			string data = OnDevice.Data();
-			Directory.Delete(data, true);
+			OnDevice.Clear(data);
 			Directory.CreateDirectory(data);
 			File.WriteAllBytes(Pick, Png);
 		}

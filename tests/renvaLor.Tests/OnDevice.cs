@@ -14,7 +14,7 @@ namespace renvaLor.Tests
 		{
 			RuntimeHelpers.RunClassConstructor(typeof(ServerJobsTests).TypeHandle);
 			string data = Data();
-			if (fresh && Directory.Exists(data)) Directory.Delete(data, true);
+			if (fresh) Clear(data);
 			new ServerJobsTests();
 			// A new app process: the Facebook sign-in listeners that earlier starts' splash screens added are gone.
 			var listeners = typeof(renvaLor.Droid.Views.MainSplashView.SessionEvents).GetField("mAuthListeners", BindingFlags.NonPublic | BindingFlags.Static);
@@ -35,6 +35,13 @@ namespace renvaLor.Tests
 			if (Path.GetFileName(data) != "renvaLor.Tests.home")
 				throw new InvalidOperationException("Run the tests with test.runsettings (HOME=/tmp/renvaLor.Tests.home), not in " + data);
 			return data;
+		}
+
+		// Deletes the app's data; a worker thread of the device stopped last may still write there for a moment.
+		public static void Clear(string data)
+		{
+			for (int i = 0; Directory.Exists(data); i++)
+				try { Directory.Delete(data, true); } catch (IOException) when (i < 10) { System.Threading.Thread.Sleep(100); }
 		}
 
 		// The screen once it shows the text (or after about 6 s, as it is then).
