@@ -34,6 +34,9 @@ namespace renvaLorServer
 					HttpListenerContext context;
 					try { context = listener.GetContext(); }
 					catch (Exception) { return; }
+					// One connection a request: the client sends a request again when a kept-alive connection closes
+					// under it, which the listener does to idle ones, and a sign-up could then be made twice.
+					context.Response.KeepAlive = false;
 					try { Answer(context); }
 					catch (Exception e) { Console.WriteLine(e); context.Response.StatusCode = 500; }
 					finally { context.Response.Close(); }
