@@ -19,7 +19,7 @@ namespace MeltaTor.Tests
 			return device.Run("screen");
 		}
 
-		static string FacebookSignIn(Device device, string name)
+		internal static string FacebookSignIn(Device device, string name)
 		{
 			Assert.StartsWith("TermsOfServiceView", Run(device, "tap Sign in with Facebook (free)", "type Facebook account " + name, "tap Log in", "wait 1500"));
 			return Run(device, "tap Accept", "wait 1500");

@@ -155,11 +155,7 @@ namespace MeltaTor.Tests
 			Device device = DeviceTests.Start();
 			try
 			{
-				device.Run("tap Sign in with Facebook (free)");
-				device.Run("type Facebook account fay" + Guid.NewGuid().ToString("N"));
-				device.Run("tap Log in");
-				Until(device, "Accept");
-				device.Run("tap Accept");
+				DeviceAccountTests.FacebookSignIn(device, "fay" + Guid.NewGuid().ToString("N"));
 				Until(device, "Button \"INVITE FRIENDS\"");
 				device.Run("tap INVITE FRIENDS");
 				Until(device, "Search friends from Facebook");
