@@ -734,21 +734,22 @@ namespace MeltaTor.Droid
 	        public static string EnsureThumbnail_cahce(string ThumbCode, int ThumbWidth, int ThumbHeight, int contestID, string fileUID, string fileType)
 	        {
 	        	Helper.CachedImage ci = null;
-	        	if (cache.ContainsKey(fileUID + "_" + ThumbCode))
+	        	lock (cache)
+	        	{
+	        	if (cache.TryGetValue(fileUID + "_" + ThumbCode, out ci))
 	            {	// cached already
-	                ci = cache[fileUID + "_" + ThumbCode];
 	                ci.lastUsed = DateTime.Now;                
 	                return ci.fullPath;
 	            }
+	        	}
 
 	            bool wasDownload;
 	            Helper.GetThumbnail_cache(ThumbCode, contestID,fileUID, fileType, out wasDownload);
-				if (cache.ContainsKey(fileUID + "_" + ThumbCode))
-	                ci = cache[fileUID + "_" + ThumbCode];
+				lock (cache)
+	                cache.TryGetValue(fileUID + "_" + ThumbCode, out ci);
 
 	            if (ci != null)
 	            {
-	                ci = cache[fileUID + "_" + ThumbCode];
 		            ci.lastUsed = DateTime.Now;                
 		            return ci.fullPath;
 	            }
@@ -795,7 +796,8 @@ namespace MeltaTor.Droid
 
 	        public static bool IsPhotoCached(string ThumbCode, String fileUID)
 	        {
-	        	return cache.ContainsKey(fileUID + "_" + ThumbCode);
+	        	lock (cache)
+	        		return cache.ContainsKey(fileUID + "_" + ThumbCode);
 	        }
 	        
 	        /// <summary>
@@ -814,8 +816,8 @@ namespace MeltaTor.Droid
 	            }
 
 	            Helper.CachedImage cacheItem = null;
-	            if (cache.ContainsKey(fileUID + "_" + ThumbCode))
-	                cacheItem = cache[fileUID + "_" + ThumbCode];
+	            lock (cache)
+	                cache.TryGetValue(fileUID + "_" + ThumbCode, out cacheItem);
 
 	            if (cacheItem == null) // not found in cache
 	            {
@@ -981,8 +983,8 @@ namespace MeltaTor.Droid
         	Helper.CachedImage cacheItem=null;
         	gotImage = false;
             String cacheKey = accountID.ToString() + "_" + photoFilename;
-            if (cache.ContainsKey(cacheKey))
-                cacheItem = cache[cacheKey];
+            lock (cache)
+                cache.TryGetValue(cacheKey, out cacheItem);
             
             if (cacheItem == null) // not found in cache
             {

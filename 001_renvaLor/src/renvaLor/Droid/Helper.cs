@@ -714,7 +714,10 @@ namespace renvaLor.Droid
 
         public static bool IsPhotoCached(string ThumbCode, string fileUID)
         {
-            return cache.ContainsKey(fileUID + "_" + ThumbCode);
+            lock (cache)
+            {
+                return cache.ContainsKey(fileUID + "_" + ThumbCode);
+            }
         }
 
 
@@ -730,9 +733,9 @@ namespace renvaLor.Droid
             }
 
             CachedImage ci = null;
-            if (cache.ContainsKey(fileUID + "_" + ThumbCode))
+            lock (cache)
             {
-                ci = cache[fileUID + "_" + ThumbCode];
+                cache.TryGetValue(fileUID + "_" + ThumbCode, out ci);
             }
 
             if (ci == null)
@@ -948,9 +951,9 @@ namespace renvaLor.Droid
             gotImage = false;
 
             string spec = accountID.ToString() + "_" + photoFilename;
-            if (cache.ContainsKey(spec))
+            lock (cache)
             {
-                ci = cache[spec];
+                cache.TryGetValue(spec, out ci);
             }
 
             if (ci == null)
