@@ -168,14 +168,13 @@ namespace MeltaTor.Droid.UILib
 	    set
 	    {
 	      if(button != null && value != button.Enabled){
+	        button.Enabled = value;
+		    RefreshColors();
 		    if(value){//Enabled
-		       button.SetTextColor(TitleColor);
 		       if(BackgroundImage != null) button.SetBackgroundDrawable(new BitmapDrawable(BackgroundImage.GetBitmap()));
 		    }else{//Disabled
-		       button.SetTextColor(TitleColorDisabled);
 		       if(BackgroundImageDisabled != null) button.SetBackgroundDrawable(new BitmapDrawable(BackgroundImageDisabled.GetBitmap()));
 		    }
-	        button.Enabled = value;
 	      }
 	    }
 	  }
