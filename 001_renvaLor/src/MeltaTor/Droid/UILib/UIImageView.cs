@@ -147,7 +147,7 @@ namespace renvaLor.Droid.UILib
                     break;
 
                 case UIViewContentMode.ScaleAspectFit:
-				 iv.SetScaleType( ImageView.ScaleType.CenterCrop);  
+				 iv.SetScaleType( ImageView.ScaleType.FitCenter);  
                     break;
 
 
