@@ -122,10 +122,10 @@ namespace MeltaTor.Droid.UILib
 				layoutParams.AddRule (LayoutRules.CenterHorizontal);
 				break;
 			case UIViewContentMode.Left:
-				layoutParams.AddRule (LayoutRules.AlignLeft);
+				layoutParams.AddRule (LayoutRules.AlignParentLeft);
 				break;
 			case UIViewContentMode.Right:
-				layoutParams.AddRule (LayoutRules.AlignRight);
+				layoutParams.AddRule (LayoutRules.AlignParentRight);
 				break;
 			}
 
