@@ -383,10 +383,13 @@ namespace MeltaTor.Droid.UILib
     {
       if(rl != null && child != null && child.rl != null){
         ViewGroup p = rl;
-        int i = p.IndexOfChild(child.rl);
-        for(int ch=0; ch<p.ChildCount; ch++){
+        int i = p.IndexOfChild(child);
+        int n = p.ChildCount;
+        View[] childs = new View[n];
+        for(int ch=0; ch<n; ch++) childs[ch] = p.GetChildAt(ch);
+        for(int ch=0; ch<n; ch++){
         	if(ch != i)
-        	  p.BringChildToFront(p.GetChildAt(ch));
+        	  p.BringChildToFront(childs[ch]);
         }
       }
     }
