@@ -150,7 +150,7 @@ namespace MeltaTor.Droid.Views
 				LayoutInflater factory = LayoutInflater.From((ChallengeDetailView)parent);
                 text_entry_view = factory.Inflate(Resource.Layout.OneFieldInputPrompt, null);
                 
-				Android.App.AlertDialog.Builder alert = new AlertDialog.Builder (((ChallengeDetailView)parent).BaseContext);				
+				Android.App.AlertDialog.Builder alert = new AlertDialog.Builder ((ChallengeDetailView)parent);				
 				alert.SetTitle (Translations.MSG("challengedetail_messagetitle"));
 				alert.SetView (text_entry_view);
 				alert.SetPositiveButton (Translations.MSG("OK"), EditOkClicked);
