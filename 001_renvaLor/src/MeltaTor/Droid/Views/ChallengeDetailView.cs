@@ -792,7 +792,8 @@ namespace MeltaTor.Droid.Views
 				overlay.Hidden = true;
 				inviteDlg.Hidden = true;
 				// The popup is hidden before sending, because the send waits on the network.
-				SendChallengeInvites(invite1, invite2,invite3, invite4,invite5);
+				bool i1 = invite1, i2 = invite2, i3 = invite3, i4 = invite4, i5 = invite5;
+				new System.Threading.Thread (() => SendChallengeInvites(i1, i2, i3, i4, i5)).Start ();
 			};	
 			
 			// y −6 lets the close button stick out above the dialog's top edge.
