@@ -133,6 +133,8 @@ namespace MeltaTor.Droid.Views
         void RefreshTableView ()
         {
             TableView.BackgroundColor = UIColor.Clear;
+            if (TableView.DataSource is ChallengeTableViewDataSource)
+                ((ChallengeTableViewDataSource)TableView.DataSource).Clear ();
             TableView.DataSource = new ChallengeTableViewDataSource (Model, this);
             TableView.ReloadData ();
             TableView.OnRefreshComplete();
