@@ -124,6 +124,8 @@ namespace MeltaTor.Droid.Views
 				(
 					delegate ()
 					{
+						if (IsFinishing)
+							return;
 						try
 						{
 							this.progressDialog.DismissWithClickedButtonIndex(-1, true);
