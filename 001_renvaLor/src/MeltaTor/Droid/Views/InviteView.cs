@@ -313,13 +313,14 @@ namespace MeltaTor.Droid.Views
 
 			});
 
-			// Stays empty if the service throws. In that case the user gets the success message,
-			// and the failure is only logged.
+			// If the service throws, the exception text is shown to the user as the error, and the
+			// failure is also logged.
 			string ret = "";
 			try {
 				ret = BLService.SaveInviteEmail(param.ToString()); 
 			} catch (Exception e) {
 				Utility.AddToTextLog("sendingInviteEmail failed: " + e.Message);
+				ret = e.Message;
 			}
 			
 			InvokeOnMainThread(() =>
@@ -426,7 +427,9 @@ namespace MeltaTor.Droid.Views
 			// Without a valid token, the screen is forced onto the e-mail tab and the list tab
 			// cannot be chosen. The check repeats on every resume, so a token that expired while
 			// the app was away is caught.
-			if (!hasFacebook) {
+			// A contest invite has no tabs, so there is nothing to switch.
+			if (Menu1 == null) {
+			} else if (!hasFacebook) {
 				SelectEmailTab();
 				Menu1.Enabled = false;
 			} else {
@@ -453,7 +456,12 @@ namespace MeltaTor.Droid.Views
 			TableView.BackgroundColor = UIColor.Clear;
 			// A new adapter is made on each refresh. It reads the current tab (isInvites) and
 			// starts its own photo worker thread.
+			// The replaced adapter is cleared so its photo worker thread stops.
+			InviteTableViewDataSource oldSource = TableView.DataSource as InviteTableViewDataSource;
 			TableView.DataSource = new InviteTableViewDataSource (Model, (isInvites), this);
+			if (oldSource != null) {
+				oldSource.Clear ();
+			}
 			TableView.ReloadData ();
 			TableView.OnRefreshComplete ();
 		}
@@ -682,6 +690,7 @@ namespace MeltaTor.Droid.Views
 				ret = BLService.SendInvitedFBList(param.ToString()); 
 			} catch (Exception e) {
 				Utility.AddToTextLog("sendingInviteFBList failed: " + e.Message);
+				ret = e.Message;
 			}
 			
 			InvokeOnMainThread(() =>
