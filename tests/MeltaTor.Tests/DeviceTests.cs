@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Android.Hosting;
 using Xunit;
 
@@ -20,8 +21,11 @@ namespace MeltaTor.Tests
 			listeners.FieldType.GetMethod("Clear").Invoke(listeners.GetValue(null), null);
 			string root = AppDomain.CurrentDomain.BaseDirectory, app = Path.Combine(root, "MeltaTor.dll");
 			while (!Directory.Exists(Path.Combine(root, "MeltaTor", "Resources"))) root = Path.GetDirectoryName(root);
-			return Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),
+			Device device = Device.Start(app, Path.Combine(root, "MeltaTor", "Resources"), Path.Combine(root, "MeltaTor", "Assets"),
 				data ?? Path.Combine(Path.GetTempPath(), "meltator-device-" + Guid.NewGuid().ToString("N")));
+			// The splash shows its sign-in choices once it has checked the connection.
+			for (int i = 0; i < 15 && Regex.IsMatch(device.Run("screen"), "^MainSplashView(?!.*PLAY AS GUEST)", RegexOptions.Singleline); i++) device.Run("wait 200");
+			return device;
 		}
 
 		internal static string Tap(Device device, string text)

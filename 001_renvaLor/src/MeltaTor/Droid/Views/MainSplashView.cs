@@ -71,6 +71,7 @@ namespace MeltaTor.Droid.Views
 
 		private string lang = "en";
 		private Com.Facebook.Android.AsyncFacebookRunner mAsyncRunner;
+		private SampleAuthListener authListener;
 		
 
 		public int selectedDb = 1;
@@ -128,9 +129,10 @@ namespace MeltaTor.Droid.Views
 			SessionState.mFacebook = new Facebook(HttpSender.FacebookAppId);
 			mAsyncRunner = new AsyncFacebookRunner(SessionState.mFacebook);
 			
-			// The listener list is static and outlives this activity, and every OnCreate appends
-			// one more listener. A login success notifies every listener in the list.
-			MainSplashView.SessionEvents.AddAuthListener(new SampleAuthListener(this));
+			// The listener list is static and outlives this activity, so OnDestroy removes this
+			// activity's listener. A login success notifies every listener in the list.
+			authListener = new SampleAuthListener(this);
+			MainSplashView.SessionEvents.AddAuthListener(authListener);
 			
 			View = new UIView();
 			relativeLayoutParams = new RelativeLayout.LayoutParams(new ViewGroup.MarginLayoutParams(-2, -2));
@@ -506,6 +508,14 @@ namespace MeltaTor.Droid.Views
 			});
 		}
 
+		protected override void OnDestroy() {
+			if (authListener != null) {
+				MainSplashView.SessionEvents.RemoveAuthListener(authListener);
+				authListener = null;
+			}
+			base.OnDestroy();
+		}
+
 		/// <summary>
 		/// The spinner is hidden when the activity stops so it is not left running underneath the
 		/// next screen.
@@ -513,10 +523,11 @@ namespace MeltaTor.Droid.Views
 		protected override void OnStop() { base.OnStop();
 			InvokeOnMainThread(() => { if (activityView != null) { activityView.Hidden = true; activityView.StopAnimating(); } } );  }
 		/// <summary>
-		/// Every resume shows all sign-in choices again, for example when coming back from the
-		/// login or signup screens.
+		/// Every resume after the startup thread has finished shows all sign-in choices again, for
+		/// example when coming back from the login or signup screens.
 		/// </summary>
 		protected override void OnResume() { base.OnResume();
+			if (th != null && th.IsAlive) { activityView.Hidden = false; activityView.StartAnimating(); return; }
 			btnCancel.Hidden = true;
 			lbInfo.Text = "";
 			btnLogin.Hidden = false;
@@ -763,8 +774,8 @@ namespace MeltaTor.Droid.Views
 			/// </summary>
 			public void OnAuthSucceed() {
 				parent.SaveAuthorization();
-				Thread th1 = new Thread(parent.StartupThread);
-				th1.Start();
+				parent.th = new Thread(parent.StartupThread);
+				parent.th.Start();
 			}
 			public void OnAuthFail(string error) {
 				System.Console.Write("EVDAVAN FAILED AT FB AUTH!");
