@@ -149,26 +149,24 @@ namespace MeltaTor.Droid.Views
 
 			// Root is only built on the first render; later renders reuse it, so the section order
 			// fixed here is the order on screen.
-			if (Root == null) {
-				Root = new RootElement (Translations.MSG ("account_navbar")) {
-					new Section () {
-						changePasswordElement,
-						nameElement,
-						emailElement,
-						changeProfileElement,
-						isPublicElement,
-						countryElement,
-						regionElement,
-						languageElement,
-						detectLocationElement,
-						saveButtonElement
-					}
-				};
-				this.Root[0].HeaderView = new UIView ()
-				{ 
-					Frame = new Drawing.RectangleF (0, 0, 0, 10)
-				};
-			}
+			if (Root == null)
+				Root = new RootElement (Translations.MSG ("account_navbar"));
+			Root.Add (new Section () {
+					changePasswordElement,
+					nameElement,
+					emailElement,
+					changeProfileElement,
+					isPublicElement,
+					countryElement,
+					regionElement,
+					languageElement,
+					detectLocationElement,
+					saveButtonElement
+				});
+			this.Root[0].HeaderView = new UIView ()
+			{ 
+				Frame = new Drawing.RectangleF (0, 0, 0, 10)
+			};
 			
 			this.detectLocationElement.Value = Model.loginData.DetectLocation > 0;
 			this.isPublicElement.Value = Model.loginData.IsPublic > 0;
@@ -223,10 +221,12 @@ namespace MeltaTor.Droid.Views
 				
 			} catch (Exception ex) {
 				Utility.AddToTextLog ("Exception:" + ex);
-				new UIAlertView ("", Translations.MSG ("connection_error"), null, "OK", null).Show (this);
+				InvokeOnMainThread (delegate {
+					new UIAlertView ("", Translations.MSG ("connection_error"), null, "OK", null).Show (this);
 				
-				waitView.Hidden = true;
-				waitView.StopAnimating ();
+					waitView.Hidden = true;
+					waitView.StopAnimating ();
+				});
 				return;
 			}
 			
@@ -350,9 +350,11 @@ namespace MeltaTor.Droid.Views
 					BLService.RefreshLoginData ();
 			} catch (Exception ex) {
 				Utility.AddToTextLog ("LoadRegions FAILED:" + ex.Message);
-				new UIAlertView ("", Translations.MSG ("connection_error"), null, "OK", null).Show (this);
-				waitView.Hidden = true;
-				waitView.StopAnimating ();
+				InvokeOnMainThread (delegate {
+					new UIAlertView ("", Translations.MSG ("connection_error"), null, "OK", null).Show (this);
+					waitView.Hidden = true;
+					waitView.StopAnimating ();
+				});
 				loadingRegions = false;
 				return;
 			}
@@ -575,6 +577,8 @@ namespace MeltaTor.Droid.Views
 					// quality 80 into one fixed cache file, which replaces any earlier pick;
 					// Model.Filename is then sent to SaveProfile.
 					Bitmap bit = UIImage.decodeSampledBitmapFromFile (path, 300, 300);
+					if (bit == null)
+						break;
 					
 		            string sfile = Helper.CacheFolder;
 						
@@ -587,9 +591,9 @@ namespace MeltaTor.Droid.Views
 					stream.Close ();
 					Model.Filename = destinationFile;
 					
-					// The EXIF orientation is read from the re-encoded file, not from the source
-					// image, and defaults to 0 when the tag is absent.
-					ExifInterface exif = new ExifInterface (destinationFile);
+					// The EXIF orientation is read from the source image, as the re-encoded file
+					// has none, and defaults to 0 when the tag is absent.
+					ExifInterface exif = new ExifInterface (path);
 					Model.Orientation = exif.GetAttributeInt ("Orientation", 0);
 				}
 				break;
@@ -612,9 +616,11 @@ namespace MeltaTor.Droid.Views
 				//From Gallery  
 				var cursor = ((Context)this).ContentResolver.Query (uri, null, null, null, null);
 				if (cursor.MoveToFirst ()) {
-					int column_index = cursor.GetColumnIndexOrThrow ("_data");
-					filePathUri = Url.Parse (cursor.GetString (column_index));
-					filename = filePathUri.ToString ();
+					int column_index = cursor.GetColumnIndex ("_data");
+					if (column_index >= 0) {
+						filePathUri = Url.Parse (cursor.GetString (column_index));
+						filename = filePathUri.ToString ();
+					}
 				}
 			} else if (uri.Scheme.Equals ("file")) {    //From File Manager  
 				filename = filePathUri.ToString ();
