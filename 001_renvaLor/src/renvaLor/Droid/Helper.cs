@@ -657,11 +657,13 @@ namespace renvaLor.Droid
         public static string EnsureThumbnail_cahce(string ThumbCode, int ThumbWidth, int ThumbHeight, int contestID, string fileUID, string fileType)
         {
             CachedImage ci = null;
-            if (cache.ContainsKey(fileUID + "_" + ThumbCode))
+            lock (cache)
             {
-                ci = cache[fileUID + "_" + ThumbCode];
-                ci.lastUsed = DateTime.Now;
-                return ci.fullPath;
+                if (cache.TryGetValue(fileUID + "_" + ThumbCode, out ci))
+                {
+                    ci.lastUsed = DateTime.Now;
+                    return ci.fullPath;
+                }
             }
 
 
@@ -670,13 +672,12 @@ namespace renvaLor.Droid
             // here.
             GetThumbnail_cache(ThumbCode, contestID, fileUID, fileType, out wasDownloaded);
 
-            if (cache.ContainsKey(fileUID + "_" + ThumbCode))
+            lock (cache)
             {
-                ci = cache[fileUID + "_" + ThumbCode];
+                cache.TryGetValue(fileUID + "_" + ThumbCode, out ci);
             }
             if (ci != null)
             {
-                ci = cache[fileUID + "_" + ThumbCode];
                 ci.lastUsed = DateTime.Now;
                 return ci.fullPath;
             }
