@@ -270,7 +270,7 @@ namespace renvaLor.Droid.UILib
 						fOut.Close();
 					break;
 					default:
-						matrix.PreRotate(90f);
+						matrix.PreRotate(orientString == "3" ? 180f : orientString == "8" ? 270f : 0f);
 						bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, false);
 						matrix.Dispose ();
 						matrix = null;
