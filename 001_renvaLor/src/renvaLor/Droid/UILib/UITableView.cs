@@ -17,6 +17,7 @@ namespace renvaLor.Droid.UILib
 	{
 		public PullToRefreshListView gv;
 		private object dataSource;
+		private bool scrollDisabledByReload;
 
         /// <summary>
         /// The setter hands the adapter to gv at once, so gv must already exist.
@@ -98,12 +99,21 @@ namespace renvaLor.Droid.UILib
             //http://stackoverflow.com/questions/6609541/updating-a-listview-resets-scroll-position-but-only-on-jb-android-device
             gv.InvalidateViews();
             // Runs after the list lays out. When the last row is already visible, scrolling is
-            // switched off, and ReloadData never switches it back on.
+            // switched off; a later ReloadData switches it back on once rows no longer fit.
             gv.Post(() =>
                 {
                     if(gv.Adapter.Count - 1 == gv.LastVisiblePosition)
                     {
-                        this.ScrollEnabled = false;
+                        if (this.ScrollEnabled)
+                        {
+                            scrollDisabledByReload = true;
+                        }
+                        gv.ScrollEnabled = false;
+                    }
+                    else if (scrollDisabledByReload)
+                    {
+                        scrollDisabledByReload = false;
+                        gv.ScrollEnabled = true;
                     }
                 });
 		}
@@ -147,7 +157,7 @@ namespace renvaLor.Droid.UILib
         public bool ScrollEnabled
         {
             get { return gv.ScrollEnabled; }
-            set { gv.ScrollEnabled = value; }
+            set { scrollDisabledByReload = false; gv.ScrollEnabled = value; }
         }
 
         public UIImage BackgroundImage;
