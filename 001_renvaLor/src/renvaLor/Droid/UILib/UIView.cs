@@ -87,7 +87,7 @@ namespace renvaLor.Droid.UILib
 			
 			// A screen wider than 2:3 would get a logical height below 480. Height is then pinned
 			// at 480 and the content is narrowed to a 2:3 column, centred by ScreenXMargin.
-			if(UIView.ScreenH < 480F-statusBar){
+			if(UIView.ScreenH < 480F){
 				UIView.ScreenH = 480;
 				
 				UIView.ScreenXMargin = (screenW-.66F*screenH)/2F;
@@ -481,11 +481,12 @@ namespace renvaLor.Droid.UILib
 				// Each other child is brought to the front in turn, which leaves the target child
 				// at the back.
 				var parent     = MainLayout;
-				var childIndex = parent.IndexOfChild(child.MainLayout);
+				var childIndex = parent.IndexOfChild(child);
+				var children   = Enumerable.Range(0, parent.ChildCount).Select(i => parent.GetChildAt(i)).ToList();
 
-				for(int i = 0; i < parent.ChildCount; i ++) {
+				for(int i = 0; i < children.Count; i ++) {
 					if(i != childIndex) {
-						parent.BringChildToFront(parent.GetChildAt(i));
+						parent.BringChildToFront(children[i]);
 					}
 				}
 			}
