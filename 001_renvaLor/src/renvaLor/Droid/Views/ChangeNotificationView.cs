@@ -306,11 +306,17 @@ namespace renvaLor.Droid.Views
 				// On error the page stays open with the alert showing; on success it goes back to
 				// the previous page.
 				if (ret != "") {
-					UIAlertView alert = new UIAlertView("",  ret, null, "OK", null);
-					alert.Show(this);
+					if (IsFinishing) {
+						Toast.MakeText(Application.Context, ret, ToastLength.Long).Show();
+					} else {
+						UIAlertView alert = new UIAlertView("",  ret, null, "OK", null);
+						alert.Show(this);
+					}
 				} else {
-					waitView.Hidden = true;
-					waitView.StopAnimating();
+					try {
+						waitView.Hidden = true;
+						waitView.StopAnimating();
+					} catch { }
 	
 					this.OnBackPressed();
 				}
