@@ -136,7 +136,10 @@ namespace renvaLor.Tests
 				Touch(device, "\"Birds\"");
 				Assert.Contains("\"Zelda's photo\"", Touch(device, Uid("Zelda's photo")));
 				Assert.Contains("\"100\" image=Images/likes_btn.png", device.Do("touch 418 705", "wait 1500", "screen"));
-				string comments = device.Do("touch 42 705", "wait 1000", "type \"\" Lovely", "tap POST", "wait 1500", "screen");
+				device.Do("touch 42 705", "wait 1000");
+				// The face in the new-comment row opens the member's own profile.
+				Assert.Matches("^ProfileView(?s).*\"Annie\"", Touch(device, "Images/noprofile.png"));
+				string comments = device.Do("back", "wait 1000", "type \"\" Lovely", "tap POST", "wait 1500", "screen");
 				Assert.Contains("\"\"Lovely\"\"", comments);
 				Assert.Contains("Do you wish to report", device.Do("touch 240 300 240 700", "wait 1000", "touch 61 603", "screen"));
 				Assert.StartsWith("ShareActivity", device.Do("tap Yes", "wait 1500", "touch 401 769", "tap SHARE VIA TWITTER", "screen"));

@@ -98,7 +98,7 @@ namespace renvaLor.Droid.Views
         {
             UICommentTableCell cell = (UICommentTableCell)v.ExtraTag;
 
-            if (!cell.showDelete)
+            if (!cell.showDelete && cell.c != null)
             {
                 Photo p = ((PhotoCarouselView)parent).Model.GetPos(((PhotoCarouselView)parent).Controller.ListType, ((PhotoCarouselView)parent).ImageIndex);
 
@@ -442,6 +442,10 @@ namespace renvaLor.Droid.Views
                 cell.cellEditBg.Gone = false;
 
                 if (cell.cellButtonDelete != null) cell.cellButtonDelete.Gone = true;
+
+                cell.c = null;
+                cell.showDelete = false;
+                cell.cellButtonFace.ExtraTag = cell;
 
                 cell.lbTitle1.Frame = new RectangleF(textX, 5, 170, 0);
 
