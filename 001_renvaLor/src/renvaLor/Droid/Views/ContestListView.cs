@@ -267,7 +267,7 @@ namespace renvaLor.Droid.Views
 			{
 				this.waitView.Hidden = false;
 				this.waitView.StartAnimating();
-				this.RefreshDataFromServer();						
+				new Thread(new ThreadStart(this.RefreshDataFromServer)).Start();
 			}
 			if (this.TableView != null  &&  this.TableView.DataSource != null  &&  this.TableView.DataSource is ContestTableViewDataSource)
 			{
@@ -337,7 +337,7 @@ namespace renvaLor.Droid.Views
 		}
 
 		/// <summary>
-		/// Runs on a worker thread from onRefresh, or on the calling thread from OnResume. The
+		/// Runs on a worker thread, started from onRefresh or from OnResume. The
 		/// isUpdateRunning flag makes a second call return at once while one is still in progress.
 		/// All view changes are posted to the main thread with InvokeOnMainThread.
 		/// </summary>
