@@ -154,7 +154,11 @@ namespace renvaLor.Droid.Views
 						if (iCountMissing>100){
 							if (queue_retry.Count>0){
 								ImageThreadParameters param=queue_retry.Dequeue();
-								AsycPhotoLoad(param);
+								// The retry is dropped when its cell now shows a different contest.
+								UIContestTableCell cell=(param==null || param.view3==null) ? null : ((Android.Views.View)param.view3).Parent as UIContestTableCell;
+								if (cell!=null && cell.c==param.contest){
+									AsycPhotoLoad(param);
+								}
 							} else {
 								iCountMissing=0;
 							}
@@ -350,6 +354,7 @@ namespace renvaLor.Droid.Views
 					lbPlace2=cell.lbPlace2,
 					lbPlace3=cell.lbPlace3,
 					
+					contest=contest,
 					photoLogo=photoLogo
 					},((renvaLor.Droid.UILib.UIView)cell.cellSmall).Handle);
 			
@@ -550,6 +555,7 @@ namespace renvaLor.Droid.Views
 			public UILabel lbPlace2 { get; set; }
 			public UILabel lbPlace3 { get; set; }
 			public Photo photoLogo { get; set; }
+			public Contest contest { get; set; }
 			public Photo photo1 { get; set; }
 			public Photo photo2 { get; set; }
 			public Photo photo3 { get; set; }
