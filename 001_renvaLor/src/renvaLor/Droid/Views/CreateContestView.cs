@@ -183,6 +183,9 @@ namespace renvaLor.Droid.Views
 				};
 				root[0].HeaderView = new UIView(){ Frame = new RectangleF(0,0,0,10) };
 				this.Root = root;
+			}else{
+				this.Root.Add(section);
+				this.Root[0].HeaderView = new UIView(){ Frame = new RectangleF(0,0,0,10) };
 			}
 
 			// The handler is removed before it is added so that repeated renders never attach it
@@ -222,20 +225,26 @@ namespace renvaLor.Droid.Views
 			DateTime endDate = endDateElement.DateValue;
 
 			if(name.Length < 4){
-				UIAlertView alert = new UIAlertView("", Translations.MSG("create_name_error"), null, "OK" ,null);
-				alert.Show(this);
+				this.InvokeOnMainThread(() => {
+					UIAlertView alert = new UIAlertView("", Translations.MSG("create_name_error"), null, "OK" ,null);
+					alert.Show(this);
+				});
 				return false;
 			}
 			
 			if(endDate <= startDate){
-				UIAlertView alert = new UIAlertView("", Translations.MSG("create_period_error"), null, "OK" ,null);
-				alert.Show(this);
+				this.InvokeOnMainThread(() => {
+					UIAlertView alert = new UIAlertView("", Translations.MSG("create_period_error"), null, "OK" ,null);
+					alert.Show(this);
+				});
 				return false;
 			}
 			
 			if((endDate - startDate).TotalDays > 30){
-				UIAlertView alert = new UIAlertView("", Translations.MSG("create_duration_error"), null, "OK" ,null);
-				alert.Show(this);
+				this.InvokeOnMainThread(() => {
+					UIAlertView alert = new UIAlertView("", Translations.MSG("create_duration_error"), null, "OK" ,null);
+					alert.Show(this);
+				});
 				return false;
 			}
 			
@@ -266,11 +275,13 @@ namespace renvaLor.Droid.Views
 			catch(Exception ex){
 				Utility.AddToTextLog("Exception:" + ex.ToString());
 
-				UIAlertView alert = new UIAlertView("", Translations.MSG("connection_error"), null, "OK" ,null);
-				alert.Show(this);
+				this.InvokeOnMainThread(() => {
+					UIAlertView alert = new UIAlertView("", Translations.MSG("connection_error"), null, "OK" ,null);
+					alert.Show(this);
 
-				this.waitView.Hidden = true;
-				this.waitView.StopAnimating();
+					this.waitView.Hidden = true;
+					this.waitView.StopAnimating();
+				});
 				this.isSaving = false;
 				return;
 			}
