@@ -162,6 +162,25 @@ namespace renvaLor.Tests
 			}
 		}
 
+		// Once a contest's only photo is deleted, a swipe or a tap on the author area finds no photo and does nothing.
+		[Fact]
+		public void CarouselWithoutPhotosTakesSwipesAndTaps()
+		{
+			Contest("Mice", "Annie");
+			var device = Started("Annie", false);
+			try
+			{
+				Touch(device, "\"Mice\"");
+				Touch(device, Uid("Annie's photo"));
+				device.Do("touch 61 603", "tap Yes", "wait 1500");
+				Assert.DoesNotContain("Exception", string.Concat(new[] { "touch 400 420 80 420", "wait 1000", "touch 240 156", "wait 1000" }.Select(device.Run)));
+			}
+			finally
+			{
+				device.Stop();
+			}
+		}
+
 		[Fact]
 		public void PhotoViewShowsThePhotoAndTheLikesListItsLikers()
 		{

@@ -505,7 +505,7 @@ namespace renvaLor.Droid.Views
 	
 			StartWorker ();
         	
-			if (ImageIndex >= 0)
+			if (ImageIndex >= 0 && CountImages() > 0)
 			{
 				mainView.Image = RequestImage (ImageIndex, mainView);
 				// Neighbours wrap around the list: with 5 photos, index 4 has next 0, and index 0
@@ -908,6 +908,13 @@ namespace renvaLor.Droid.Views
 				InvokeOnMainThread(act);
 			} catch(System.Exception)
 			{
+				InvokeOnMainThread(() => {
+					if (waitView!=null)
+					{
+						waitView.Hidden = true;
+						waitView.StopAnimating();
+					}
+				});
 			}
 			System.Threading.Thread.Sleep(500);
 			loadPhotosRunning = false;
@@ -972,6 +979,8 @@ namespace renvaLor.Droid.Views
 		/// </summary>
 		private void changeImage(bool next)
 		{
+			if (CountImages() == 0)
+				return;
 			float anim=0.4f;
 			if (next)
 			{
@@ -1811,6 +1820,7 @@ namespace renvaLor.Droid.Views
 			InvokeOnMainThread(() =>  { 
 			    if (ret != "")
 	    		{
+			    	likeBtn.Enabled = true;
 			        UIAlertView alert = new UIAlertView("", ret, null, "OK", null);
 			        alert.Show(this);
 					if (waitView!=null)
@@ -1835,6 +1845,7 @@ namespace renvaLor.Droid.Views
 		private void AuthorClicked()
 		{
 			Photo photo = Model.GetPos(Controller.ListType, ImageIndex);
+			if (photo == null) return;
 			this.Navigate ("profile/" + photo.AccountID);
 		}
 		
