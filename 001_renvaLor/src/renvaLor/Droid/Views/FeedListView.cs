@@ -145,14 +145,22 @@ namespace renvaLor.Droid.Views
 
             Menu2.TouchUpInside += (object sender, EventArgs e) =>
             {
-                // Switches to the history feed. Unlike the first tab, errors here are not caught.
+                // Switches to the history feed. Errors are shown in an alert, as for the first tab.
                 if (this.Controller.Mode != 1)
                 {
                     this.Controller.Mode = 1;
                     Menu1.SetTitleColor(Helper.FeedLightTextColor, UIControlState.Normal);
                     Menu2.SetTitleColor(Helper.SelectedMenuColor, UIControlState.Normal);
-                    this.Controller.Rebuild(false);
-                    this.Rebuild();
+                    try
+                    {
+                        this.Controller.Rebuild(false);
+                        this.Rebuild();
+                    }
+                    catch (Exception se)
+                    {
+                        UIAlertView alert = new UIAlertView("", se.Message, null, "OK", null);
+                        alert.Show(this);
+                    }
                 }
             };
 
@@ -260,8 +268,14 @@ namespace renvaLor.Droid.Views
             this.TableView.BackgroundColor = Helper.NoisyBgBackColor;
             // A new adapter is created on every refresh, and each one starts its own image worker
             // thread.
+            FeedListView.FeedTableViewDataSource oldSource = this.TableView.DataSource as FeedListView.FeedTableViewDataSource;
             this.TableView.DataSource = new FeedListView.FeedTableViewDataSource(this.Model, this);
             this.TableView.ReloadData();
+            // The previous adapter's worker thread is stopped once the new adapter is in place.
+            if (oldSource != null)
+            {
+                oldSource.Clear();
+            }
             // Ends the pull-to-refresh animation even when the refresh was not started by a pull.
             this.TableView.OnRefreshComplete();
         }
