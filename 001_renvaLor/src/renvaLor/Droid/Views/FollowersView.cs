@@ -214,7 +214,9 @@ namespace renvaLor.Droid.Views {
         private void RefreshTableView()
         {
             // A new data source is made on every refresh. Each one starts its own image worker
-            // thread in its constructor.
+            // thread in its constructor, so the previous one is cleared and disposed first.
+            if (TableView.DataSource != null && TableView.DataSource is FollowTableViewDataSource)
+                ((FollowTableViewDataSource)TableView.DataSource).Clear();
             TableView.DataSource =  new FollowTableViewDataSource(Controller.Mode, Model, this);
             TableView.ReloadData();
             // This ends the pull-to-refresh animation even when the refresh was not started by a
