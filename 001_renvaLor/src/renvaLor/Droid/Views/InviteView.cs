@@ -327,7 +327,9 @@ namespace renvaLor.Droid.Views
 			TableView.BackgroundColor = Helper.NoisyBgBackColor;
 			// Each refresh makes a new data source, and each data source starts its own image
 			// worker thread.
+			var oldSource = TableView.DataSource as InviteTableViewDataSource;
 			TableView.DataSource = new InviteTableViewDataSource(Model, isInvites, this);
+			if (oldSource != null) oldSource.Clear();
 			TableView.ReloadData();
 			TableView.OnRefreshComplete();
 		}
@@ -440,6 +442,16 @@ namespace renvaLor.Droid.Views
 				Utility.AddToTextLog("SendFollow failed: " + ex.Message);
 			}
 			
+			try {
+	            DateTime lastUpdated = DateTime.Now;
+	            string accessToken = "";
+	            MainSplashView.GetFBAccessInfo(ref accessToken, ref lastUpdated);
+	            Controller.Rebuild(true, accessToken, isInvites);
+			}
+			catch(Exception ex) {
+				Utility.AddToTextLog("SendFollow rebuild failed: " + ex.Message);
+			}
+			
 			InvokeOnMainThread( () => {
 				try{
 					if (error != "") {
@@ -447,10 +459,6 @@ namespace renvaLor.Droid.Views
 						alert.Show(this);
 					}
 					
-	                DateTime lastUpdated = DateTime.Now;
-	                string accessToken = "";
-	                MainSplashView.GetFBAccessInfo(ref accessToken, ref lastUpdated);
-	                Controller.Rebuild(true, accessToken, isInvites);
 					Rebuild();  // rebuild the screen
 					
 					// end the wait cursor
@@ -553,6 +561,16 @@ namespace renvaLor.Droid.Views
 				Utility.AddToTextLog("SendFollow failed: " + ex.Message);
 			}
 			
+			try {
+	            DateTime lastUpdated = DateTime.Now;
+	            string accessToken = "";
+	            MainSplashView.GetFBAccessInfo(ref accessToken, ref lastUpdated);
+	            Controller.Rebuild(true, accessToken, isInvites);
+			}
+			catch(Exception ex) {
+				Utility.AddToTextLog("SendFollow rebuild failed: " + ex.Message);
+			}
+			
 			InvokeOnMainThread( () => {
 				try{
 				
@@ -561,10 +579,6 @@ namespace renvaLor.Droid.Views
 						alert.Show(this);
 					}
 					
-	                DateTime lastUpdated = DateTime.Now;
-	                string accessToken = "";
-	                MainSplashView.GetFBAccessInfo(ref accessToken, ref lastUpdated);
-	                Controller.Rebuild(true, accessToken, isInvites);
 					Rebuild();  // rebuild the screen
 					
 					// end the wait cursor
@@ -716,6 +730,7 @@ namespace renvaLor.Droid.Views
 			}
 			catch(Exception ex) {
 				Utility.AddToTextLog("sendingInviteFBList failed: " + ex.Message);
+				error = ex.Message;
 			}
 			
 			InvokeOnMainThread( () => {
