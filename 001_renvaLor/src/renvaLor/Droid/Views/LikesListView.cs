@@ -150,6 +150,7 @@ namespace renvaLor.Droid.Views
 			// lastRefresh is written on the UI thread, which is the same thread that OnResume
 			// reads it on.
 			InvokeOnMainThread(() =>{
+				RefreshTableView();
 				lastRefresh = DateTime.Now;
 			});
 		}
@@ -160,7 +161,10 @@ namespace renvaLor.Droid.Views
 		{
             Helper.CalcThumbSizes(2);
 			TableView.BackgroundColor = UIColor.Clear;
+			var oldSource = TableView.DataSource as LikesListView.LikesTableViewDataSource;
 			TableView.DataSource = new LikesTableViewDataSource(Model, this);
+			if (oldSource != null)
+				oldSource.Clear();
 			TableView.ReloadData();
 			// Ends the pull-to-refresh spinner even when this is the first bind.
 			TableView.OnRefreshComplete();
