@@ -59,6 +59,7 @@ namespace renvaLor.Droid.Views
         private UIImageView imageView;
 
         private AsyncFacebookRunner mAsyncRunner;
+        private SampleAuthListener authListener;
 
         private bool SHOW_DB_SELECTION = false;
         private UIButton btnDb1;
@@ -112,7 +113,8 @@ namespace renvaLor.Droid.Views
             mAsyncRunner = new AsyncFacebookRunner(SessionState.mFacebook);
 
 
-            SessionEvents.AddAuthListener(new SampleAuthListener(this));
+            authListener = new SampleAuthListener(this);
+            SessionEvents.AddAuthListener(authListener);
 
 
             View = new UIView();
@@ -586,6 +588,17 @@ namespace renvaLor.Droid.Views
 
 
 
+
+
+        protected override void OnDestroy()
+        {
+            if (authListener != null)
+            {
+                SessionEvents.RemoveAuthListener(authListener);
+                authListener = null;
+            }
+            base.OnDestroy();
+        }
 
 
         protected override void OnStop()
