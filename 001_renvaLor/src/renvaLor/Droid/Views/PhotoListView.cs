@@ -178,7 +178,7 @@ namespace renvaLor.Droid.Views
             }
 
             // Each resume starts on the photo list tab rather than on rules or prizes.
-            CurrentViewTab = 0;
+            SetViewTab(0);
             // There are two staleness checks. The controller is rebuilt when the service has newer
             // data than its last rebuild. Then the view is rebuilt when the controller is newer
             // than this view's last refresh.
@@ -346,6 +346,12 @@ namespace renvaLor.Droid.Views
             }
             catch
             {
+                InvokeOnMainThread(() =>
+                {
+                    TableView.OnRefreshComplete(true);
+                    waitView.Hidden = true;
+                    waitView.StopAnimating();
+                });
             }
             // Both flags are reset after the try block, so a failed load still allows the next
             // one.
