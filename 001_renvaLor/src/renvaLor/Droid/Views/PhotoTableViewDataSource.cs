@@ -120,11 +120,13 @@ namespace renvaLor.Droid.Views
 				// With the list already released by Dispose, only the header row is reported.
 				if (list == null) 
 					return 1;
-				// Row count is the rows of four thumbnails plus one header row. For example, 9
-				// photos give 9/4 = 2, the remainder 1 adds one more, and the header makes 4.
-				var x = list.GetCount(listType) / 4;
-				if (list.GetCount(listType) % 4 > 0) x++;
-				return x+1;
+				// Row count is the rows of four thumbnails (two for Users) plus one header row,
+				// which Users does not have. For example, 9 photos give 9/4 = 2, the remainder 1
+				// adds one more, and the header makes 4.
+				var perRow = listType == PhotoListType.Users ? 2 : 4;
+				var x = list.GetCount(listType) / perRow;
+				if (list.GetCount(listType) % perRow > 0) x++;
+				return listType == PhotoListType.Users ? x : x+1;
 			}
 		}
 		
@@ -148,7 +150,7 @@ namespace renvaLor.Droid.Views
 		{
 			// This must agree with the header test in GetView; otherwise a header view could be
 			// handed back as convertView for a photo row, or the reverse.
-			return position == 0 ? 1 : 0;
+			return position == 0 && listType != PhotoListType.Users ? 1 : 0;
 		}
 		
 		/// <summary>
@@ -594,6 +596,7 @@ namespace renvaLor.Droid.Views
 						var param = new ImageThreadParameters { view = p, photo = newPhoto, pos = (ThumbsOnRow * pos) + (i - start) };
 						// The request is keyed by the button's handle, so a recycled button can
 						// have its pending request removed further down.
+						queue_retry.Remove(p.Handle);
 						queue.Enqueue(param, p.Handle);
 
 						Utility.AddToTextLog("GetView photo:" + newPhoto.Ranking);
@@ -613,6 +616,7 @@ namespace renvaLor.Droid.Views
 					// Hidden slots have any pending load request removed, so a late image is not
 					// drawn into a button with no photo.
 					queue.Remove(p.Handle);
+					queue_retry.Remove(p.Handle);
 					p.ButtonPhoto = null;
 
 					p.BackgroundColor = UIColor.Clear;
@@ -677,7 +681,7 @@ namespace renvaLor.Droid.Views
 					{
 						if (param.view != null)
 						{
-							if (param.view.GetType() == typeof(CamorkaThumbButton))
+							if (param.view.GetType() == typeof(CamorkaThumbButton) && ((CamorkaThumbButton)param.view).ButtonPhoto == param.photo)
 							{
 								var btn = (CamorkaThumbButton)param.view;
 								
