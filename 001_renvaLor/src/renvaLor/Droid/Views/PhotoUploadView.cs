@@ -436,6 +436,7 @@ namespace renvaLor.Droid.Views
                     progress_dialog.Progress = 0;                    
                     // Starts the ProgressHandler polling loop, which then repeats itself every 100
                     // ms.
+                    progress_handler.RemoveMessages(0);
                     progress_handler.SendEmptyMessage(0);
 
                     th = new System.Threading.Thread(Upload);
@@ -697,7 +698,7 @@ namespace renvaLor.Droid.Views
         
         /// <summary>
         /// Polls upload progress every 100 ms by re-posting message 0 to itself, which keeps the
-        /// loop going for the life of the activity. Each tick either copies Controller.max and
+        /// loop going while an upload runs and the activity is not finishing. Each tick either copies Controller.max and
         /// Controller.progress into the dialog, or, once progress reaches max, dismisses the dialog
         /// once and switches to the refreshing spinner.
         /// </summary>
@@ -739,9 +740,10 @@ namespace renvaLor.Droid.Views
                         view.activityView.BringToFront();
                     }
                 }
-                // This re-post runs on every tick whatever the branch, so polling continues after
-                // the upload ends.
-                view.progress_handler.SendEmptyMessageDelayed(0, 100);
+                // This re-post runs on every tick whatever the branch, until the upload ends or
+                // the activity finishes.
+                if (view.isUploading && !view.IsFinishing)
+                    view.progress_handler.SendEmptyMessageDelayed(0, 100);
             }
         }
 
