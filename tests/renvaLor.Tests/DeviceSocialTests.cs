@@ -81,6 +81,8 @@ namespace renvaLor.Tests
 			string bob = Unique("Bob"), name = Unique("Cara");
 			Member(bob);
 			Member(Unique("Carol"));
+			// Saving a profile asks for the member's region (Harju on the server stand-in).
+			Assert.Equal("", BLService.SaveSettings(11, true, true));
 			var device = Resumed();
 			try
 			{

@@ -82,6 +82,7 @@ namespace renvaLor.Droid.Views
                     parentActivity.btnSave = Helper.BuildCamorkaOrangeButton(new System.Drawing.RectangleF(170, 0, 120, 47));
                     parentActivity.btnSave.SetTitle(Translations.MSG("save"), UIControlState.Normal);
                     parentActivity.btnSave.SetTitleColor(Helper.LightGrayTextColor, UIControlState.Disabled);
+                    parentActivity.btnSave.Enabled = parentActivity.Model.loginData.RegionID > 0;
                     parentActivity.btnSave.TouchUpInside += delegate
                     {
                         parentActivity.th = new System.Threading.Thread(new System.Threading.ThreadStart(parentActivity.StartSaveProfile));
@@ -267,10 +268,14 @@ namespace renvaLor.Droid.Views
             catch (Exception ex)
             {
                 Utility.AddToTextLog("Exception:" + ex);
-                UIAlertView av = new UIAlertView("", Translations.MSG("connection_error"), null, "OK");
-                av.Show(this);
-                waitView.Hidden = true;
-                waitView.StopAnimating();
+                this.InvokeOnMainThread(delegate
+                {
+                    UIAlertView av = new UIAlertView("", Translations.MSG("connection_error"), null, "OK");
+                    av.Show(this);
+                    waitView.Hidden = true;
+                    waitView.StopAnimating();
+                }
+                );
                 return;
             }
             this.InvokeOnMainThread(
@@ -324,6 +329,8 @@ namespace renvaLor.Droid.Views
                         // Decode with sampling bounded by 300×300 so a large gallery photo is not
                         // loaded at full size.
                         Bitmap profileBitmap = UIImage.decodeSampledBitmapFromFile(fileName, 300, 300);
+                        if (profileBitmap == null)
+                            break;
                         string tempPath = Helper.CacheFolder;
 
                         //delete old file
@@ -340,8 +347,8 @@ namespace renvaLor.Droid.Views
                         Model.Filename = cacheFilename;
 
                         //get image orientation
-                        Android.Media.ExifInterface exif = new Android.Media.ExifInterface(cacheFilename);
-                        // Orientation is read from the re-encoded cache file. If the tag is
+                        Android.Media.ExifInterface exif = new Android.Media.ExifInterface(fileName);
+                        // Orientation is read from the original picked file. If the tag is
                         // absent, OrientationUndefined is stored.
                         Model.Orientation = exif.GetAttributeInt(Android.Media.ExifInterface.TagOrientation, Android.Media.ExifInterface.OrientationUndefined);
 
