@@ -544,6 +544,7 @@ namespace renvaLor.Droid.Views
 				catch(Exception e)
 				{
 					Utility.AddToTextLog("EnsureContest failed: " + e.Message);
+					ret = Translations.MSG("connection_error");
 				}
 
 
