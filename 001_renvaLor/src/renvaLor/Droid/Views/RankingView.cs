@@ -126,7 +126,7 @@ namespace renvaLor.Droid.Views
 			lbMenu2.Font = renvaLor.Droid.UILib.UIFont.FromName ("AvenirNextCnDemiBld.ttf", 22);
 			lbMenu2.TextColor = Helper.DarkGrayTitleTextColor;
 			lbMenu2.TextAlignment = UITextAlignment.Center;
-			lbMenu2.Text = BLService.login.LocationName + " " + Translations.MSG ("ranking_regiontop");
+			lbMenu2.Text = (BLService.login != null ? BLService.login.LocationName : "") + " " + Translations.MSG ("ranking_regiontop");
 			lbMenu2.Hidden = true;
 			mainView.AddSubview (lbMenu2);
 
@@ -194,8 +194,10 @@ namespace renvaLor.Droid.Views
 
 		protected override void OnDestroy ()
 		{
-            // Only the world table's data source is cleared here. The region and friends sources
-            // keep their workers.
+            // The world table's data source is cleared here, and the region and friends sources
+            // are cleared in the background.
+            ClearDataSource(TableView2.DataSource);
+            ClearDataSource(TableView3.DataSource);
             if (TableView1.DataSource != null && TableView1.DataSource is RankingTableViewDataSource)
             {
                 ((RankingTableViewDataSource)TableView1.DataSource).Clear();
@@ -258,21 +260,34 @@ namespace renvaLor.Droid.Views
         void RefreshTableView()
         {
             TableView1.BackgroundColor = Helper.NoisyBgBackColor;
+            var old1 = TableView1.DataSource;
             TableView1.DataSource = new RankingTableViewDataSource(this.Model,RankingListType.WorldTop,this);
+            ClearDataSource(old1);
             // OnRefreshComplete also runs on the first build in OnCreate, when no pull is in
             // progress.
             TableView1.ReloadData();
             TableView1.OnRefreshComplete();
 
             TableView2.BackgroundColor = Helper.NoisyBgBackColor;
+            var old2 = TableView2.DataSource;
             TableView2.DataSource = new RankingTableViewDataSource(this.Model, RankingListType.RegionTop, this);
+            ClearDataSource(old2);
             TableView2.ReloadData();
             TableView2.OnRefreshComplete();
 
             TableView3.BackgroundColor = Helper.NoisyBgBackColor;
+            var old3 = TableView3.DataSource;
             TableView3.DataSource = new RankingTableViewDataSource(this.Model, RankingListType.FriendTop, this);
+            ClearDataSource(old3);
             TableView3.ReloadData();
             TableView3.OnRefreshComplete();
+        }
+
+        private static void ClearDataSource(object dataSource)
+        {
+            RankingTableViewDataSource ds = dataSource as RankingTableViewDataSource;
+            if (ds != null)
+                ThreadPool.QueueUserWorkItem(delegate { ds.Clear(); });
         }
 
         public void onRefresh() {
