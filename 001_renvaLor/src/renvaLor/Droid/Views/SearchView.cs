@@ -117,7 +117,8 @@ namespace renvaLor.Droid.Views
 					Window.SetSoftInputMode (Android.Views.SoftInput.StateAlwaysHidden);
 					txtSearch.ResignFirstResponder("input_method");
 					txtSearch.ClearFocus();
-					this.RunSearch ();
+					if (e.Event.Action == KeyEventActions.Down)
+						this.RunSearch ();
 					e.Handled = true;
 			    }
 			    else {
@@ -319,19 +320,21 @@ namespace renvaLor.Droid.Views
 		public void RunOpenItem(object param)
 		{
 			SearchItem itm = (SearchItem)param;
-			// All three branches run on the main thread, including the EnsureContest calls. Each
-			// branch clears isUpdateRunning before navigating or returning; if it were left set,
-			// later taps and refreshes would be ignored.
-			InvokeOnMainThread(() => {
-				if (itm.Type == SearchItemType.Profile) {
+			// The EnsureContest calls run on this worker thread; the UI work of all three branches
+			// runs on the main thread. Each branch clears isUpdateRunning before navigating or
+			// returning; if it were left set, later taps and refreshes would be ignored.
+			if (itm.Type == SearchItemType.Profile) {
+				InvokeOnMainThread(() => {
 					string url = "profile/" + itm.ItemID;
 					isUpdateRunning = false;
 					MXNavigationExtensions.Navigate(this, url);
-				}
+				});
+			}
 
-				if (itm.Type == SearchItemType.Contest) {
-					activityView.StartAnimating();
-					string result = BLService.EnsureContest(itm.ItemID, PhotoListType.All, 0, 0);
+			if (itm.Type == SearchItemType.Contest) {
+				InvokeOnMainThread(() => activityView.StartAnimating());
+				string result = BLService.EnsureContest(itm.ItemID, PhotoListType.All, 0, 0);
+				InvokeOnMainThread(() => {
 					activityView.StopAnimating();
 					// A non-empty result from EnsureContest is treated as a failure. Only an empty
 					// string lets navigation go ahead.
@@ -344,11 +347,13 @@ namespace renvaLor.Droid.Views
 					string url = "photolist/all/" + itm.ItemID;
 					isUpdateRunning = false;
 					MXNavigationExtensions.Navigate(this, url);
-				}
+				});
+			}
 
-				if (itm.Type == SearchItemType.Photo) {
-					activityView.StartAnimating();
-					string result = BLService.EnsureContest(0, PhotoListType.All, itm.ItemID, 0);
+			if (itm.Type == SearchItemType.Photo) {
+				InvokeOnMainThread(() => activityView.StartAnimating());
+				string result = BLService.EnsureContest(0, PhotoListType.All, itm.ItemID, 0);
+				InvokeOnMainThread(() => {
 					activityView.StopAnimating();
 					if (result != "") {
 						isUpdateRunning = false;
@@ -362,8 +367,8 @@ namespace renvaLor.Droid.Views
 					string url = "carousel/all/" + BLService.GetLastCreatedContest() + "/" + itm.ItemID + "/0/0";
 					isUpdateRunning = false;
 					MXNavigationExtensions.Navigate(this, url);
-				}
-			});
+				});
+			}
 		}
 
 		public void RefreshTableDataFromServer()
