@@ -268,10 +268,9 @@ namespace renvaLor.Droid.Views
 
                     if (databaseDeleted && ret != "")
                     {
-                        // This sleeps on the UI thread for 3 seconds, so the alert stays up
+                        // The restart is posted 3 seconds later, so the alert stays up
                         // briefly before the app restarts.
-                        System.Threading.Thread.Sleep(3000);
-                        Helper.RestartApp("ContestListView.SignupView-databsedeleted");
+                        new Handler(Looper.MainLooper).PostDelayed(() => Helper.RestartApp("ContestListView.SignupView-databsedeleted"), 3000);
                     }
                 }
                 else
