@@ -126,6 +126,8 @@ namespace renvaLor.Droid.Views
 		}
         void DidEndHideDeleteAnimation()
         {
+            if (cellButtonDelete == null)
+                return;
             cellButtonDelete.Hidden = true;
             cellButtonDelete.Gone = true;			
         }
