@@ -172,10 +172,11 @@ namespace renvaLor.Droid.Views
 
         public void StartSendLike(Photo p)
         {
-            // Ignores taps while a like is being sent, so one tap sends one like. The flag is only
-            // set once the worker thread starts, so two very fast taps can both pass this check.
+            // Ignores taps while a like is being sent, so one tap sends one like. The flag is set
+            // here on the UI thread, before the worker thread starts.
             if (likeRunning)
                 return;
+            likeRunning = true;
 
             waitView.Hidden = false;
             waitView.StartAnimating();
