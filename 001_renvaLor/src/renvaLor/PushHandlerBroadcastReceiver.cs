@@ -140,7 +140,7 @@ namespace renvaLor
             // Notify below always uses id 1, so a new message replaces the shown notification
             // instead of adding another.
             noti.SetLatestEventInfo(this, title, desc,
-                           PendingIntent.GetActivity(this, 0, intent, 0));
+                           PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent));
 
             // Display the notification
             nm.Notify(1, noti);
