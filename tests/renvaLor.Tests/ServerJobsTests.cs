@@ -64,17 +64,17 @@ namespace renvaLor.Tests
 			return BLService.login;
 		}
 
-		static int NewContest(string name)
+		static int NewContest(string name, bool isPublic = true)
 		{
-			Assert.Equal("", BLService.CreateContest(name, DateTime.Now.AddMinutes(-1), DateTime.Now.AddDays(7), "About " + name, true, false));
+			Assert.Equal("", BLService.CreateContest(name, DateTime.Now.AddMinutes(-1), DateTime.Now.AddDays(7), "About " + name, isPublic, false));
 			return BLService.GetLastCreatedContest();
 		}
 
 		// A member's new contest with one uploaded photo: (contest, photo, member).
-		static Tuple<int, int, LoginData> ContestWithPhoto()
+		static Tuple<int, int, LoginData> ContestWithPhoto(bool isPublic = true)
 		{
 			LoginData owner = NewMember();
-			int contest = NewContest(Unique("Dogs"));
+			int contest = NewContest(Unique("Dogs"), isPublic);
 			var upload = new PhotoUploadController();
 			upload.Load(P("MainMenu", "all", "Contest", contest, "Media", 0, "ListType", 0));
 			upload.Model.Filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "photo.JPG");
@@ -186,6 +186,18 @@ namespace renvaLor.Tests
 			Assert.Equal("", BLService.SendLikeComment(comment.ID));
 			carousel.LoadPhotoComments(made.Item2);
 			Assert.Equal(1, carousel.Model.comments[0].Likes);
+		}
+
+		// A photo of a contest the member has not cached (a private one a push names) opens: the carousel fetches the contest.
+		[Fact]
+		public void CarouselFetchesTheContestOfAPhotoItHasNotCached()
+		{
+			var made = ContestWithPhoto(false);
+			NewMember();
+			var carousel = new PhotoCarouselController();
+			carousel.Load(P("MainMenu", "all", "Contest", made.Item1, "Photo", made.Item2, "FinishAfterVote", 0, "PhotoListType", 0));
+			Assert.Equal(made.Item1, carousel.Model.contest.ID);
+			Assert.Equal(0, carousel.CurrentPos);
 		}
 
 		[Fact]

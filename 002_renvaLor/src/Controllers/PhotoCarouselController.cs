@@ -109,13 +109,13 @@ namespace renvaLor.Controllers
                         }
                     }
 
-                    // Model.contest must be non-null here, or reading ReadLimit throws.
+                    // Without a cached contest row, photos keep cache order.
                     if (newListType == PhotoListType.ranking)
                     {
                         // A negative ReadLimit or one above Photos means the whole contest is
                         // cached, so SQLite sorts; otherwise rows keep cache order. E.g. ReadLimit
                         // 20 with 100 photos gives no ORDER BY.
-                        string OrderBy = (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos ? " order by Ranking,Submitted " : "");
+                        string OrderBy = (Model.contest != null && (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos) ? " order by Ranking,Submitted " : "");
                         using (var r = DbHelper.ExecSQL(conn, "select ID,ContestID,Annotation,Submitted,FileUID,FileType,DisplayName,Votes,CanVote,Ranking,AccountID,Score from A_Photo where ContestID=" + ContestID + OrderBy))
                         {
                             while (r.Read())
@@ -127,7 +127,7 @@ namespace renvaLor.Controllers
 
                     if (newListType==PhotoListType.recent)
                     {
-                        string OrderBy = (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos ? " order by Submitted desc" : "");
+                        string OrderBy = (Model.contest != null && (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos) ? " order by Submitted desc" : "");
                         using (var r = DbHelper.ExecSQL(conn, "select ID,ContestID,Annotation,Submitted,FileUID,FileType,DisplayName,Votes,CanVote,Ranking,AccountID,Score from A_Photo where ContestID=" + ContestID + OrderBy))
                         {
                             while (r.Read())
@@ -141,7 +141,7 @@ namespace renvaLor.Controllers
                     {
                         // RANDOM() reshuffles on every rebuild, so positions change between
                         // rebuilds.
-                        string OrderBy = (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos ? " order by RANDOM()" : "");
+                        string OrderBy = (Model.contest != null && (Model.contest.ReadLimit < 0 || Model.contest.ReadLimit > Model.contest.Photos) ? " order by RANDOM()" : "");
                         using (var r = DbHelper.ExecSQL(conn, "select ID,ContestID,Annotation,Submitted,FileUID,FileType,DisplayName,Votes,CanVote,Ranking,AccountID,Score from A_Photo where ContestID=" + ContestID + OrderBy))
                         {
                             while (r.Read())
