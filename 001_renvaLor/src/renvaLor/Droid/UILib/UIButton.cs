@@ -177,7 +177,7 @@ namespace renvaLor.Droid.UILib
 				// Colours and images are swapped only when the state really changes.
 				if(button != null && value != button.Enabled){
 					if(value){
-						button.SetTextColor(TitleColor);
+						RefreshColors();
 						if(BackgroundImage != null){
 							button.SetBackgroundDrawable(new BitmapDrawable(BackgroundImage.GetBitmap()));
 						}
