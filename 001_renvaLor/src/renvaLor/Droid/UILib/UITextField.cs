@@ -119,10 +119,10 @@ namespace renvaLor.Droid.UILib
 				layout.AddRule (LayoutRules.CenterHorizontal);
 				break;
 				case UIViewContentMode.Left:
-				layout.AddRule (LayoutRules.AlignLeft);
+				layout.AddRule (LayoutRules.AlignParentLeft);
 				break;
 				case UIViewContentMode.Right:
-				layout.AddRule (LayoutRules.AlignRight);
+				layout.AddRule (LayoutRules.AlignParentRight);
 				break;
 			}
 			// Bottom padding of 5 units scaled by ScreenKy; for example, a ScreenKy of 1.5 gives 7
