@@ -109,6 +109,8 @@ namespace renvaLor.Droid.Views
 			// InvokeOnMainThread in UIViewActivity blocks this worker until the UI action has run,
 			// so the worker ends only after the alert is shown.
 			this.InvokeOnMainThread(() => {
+				if(IsFinishing)
+					return;
 				try{
 					if(this.waitView != null){
 						this.waitView.Hidden = true;
