@@ -385,6 +385,8 @@ namespace MeltaTor.Droid.Views
 		private void RefreshTableView ()
 		{
 			TableView.BackgroundColor = UIColor.Clear;			
+			if (TableView.DataSource is ChallengeDetailTableViewDataSource)
+				((ChallengeDetailTableViewDataSource)TableView.DataSource).Clear ();
 			TableView.DataSource = new ChallengeDetailTableViewDataSource (Model, this);			
 			TableView.ReloadData ();
 			TableView.OnRefreshComplete ();

@@ -113,7 +113,7 @@ namespace MeltaTor.Droid.Views
             lbMenu2.TextAlignment = UITextAlignment.Center;
             // Replaced in RefreshTableView with the controller's region name, which the first
             // refresh call sets.
-            lbMenu2.Text = MeltaTor.BLService.login.LocationName + " " + Translations.MSG("ranking_regiontop");
+            lbMenu2.Text = (MeltaTor.BLService.login != null ? MeltaTor.BLService.login.LocationName : "") + " " + Translations.MSG("ranking_regiontop");
             lbMenu2.Hidden = true;
             mainView.AddSubview(lbMenu2);
 
@@ -225,19 +225,23 @@ namespace MeltaTor.Droid.Views
         {
             TableView1.BackgroundColor = UIColor.Clear;
             // Each refresh creates new data sources, and each one starts its own image queue
-            // thread in its constructor.
+            // thread in its constructor, so the previous ones are cleared first.
+            if (TableView1.DataSource is RankingTableViewDataSource)
+                ((RankingTableViewDataSource)TableView1.DataSource).Clear();
             TableView1.DataSource = new RankingTableViewDataSource(this.Model, RankingListType.me, this);
             TableView1.ReloadData();
             TableView1.OnRefreshComplete();
 
             TableView2.BackgroundColor = UIColor.Clear;
+            if (TableView2.DataSource is RankingTableViewDataSource)
+                ((RankingTableViewDataSource)TableView2.DataSource).Clear();
             TableView2.DataSource = new RankingTableViewDataSource(this.Model, RankingListType.garrison, this);
             TableView2.ReloadData();
             TableView2.OnRefreshComplete();
 
             // The regional header comes from the controller so that it follows the data just
             // loaded.
-            lbMenu2.Text = Controller.GetRegionName() + " " + Translations.MSG("ranking_regiontop");
+            lbMenu2.Text = (MeltaTor.BLService.login != null ? Controller.GetRegionName() : "") + " " + Translations.MSG("ranking_regiontop");
         }
 
         public void onRefresh()
