@@ -165,7 +165,9 @@ namespace MeltaTor.Droid.Views
 			{
 				var txt = text_entry_view.FindViewById<EditText>(Resource.Id.txtAnswer);
 				string message = txt.Text;
-				((ChallengeDetailView)parent).SendMessage(this.lastMessageAccountID,message.Trim());
+				ChallengeDetailView view = (ChallengeDetailView)parent;
+				int to = this.lastMessageAccountID;
+				new System.Threading.Thread (() => view.SendMessage(to, message.Trim())).Start ();
                         
 				InputMethodManager imm = (InputMethodManager)((ChallengeDetailView)(this.parent)).GetSystemService(Context.InputMethodService);
                 imm.HideSoftInputFromWindow(text_entry_view.FindViewById<EditText>(Resource.Id.txtAnswer).WindowToken, 0);
