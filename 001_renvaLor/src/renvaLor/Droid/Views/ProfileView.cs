@@ -364,12 +364,16 @@ namespace renvaLor.Droid.Views
         }
 
         /// <summary>
-        /// A new data source is made each time, which starts a new thumbnail worker thread.
+        /// A new data source is made each time, which starts a new thumbnail worker thread; the
+        /// replaced one is disposed, which stops its worker.
         /// </summary>
         private void RefreshTableView()
         {
             TableView.BackgroundColor = Helper.NoisyBgBackColor;
+            var oldSource = TableView.DataSource as ProfileTableViewDataSource;
             TableView.DataSource = new ProfileTableViewDataSource(this.Model, ContestListType.New, this);
+            if (oldSource != null)
+                oldSource.Dispose();
             TableView.ReloadData();
             TableView.OnRefreshComplete();
         }

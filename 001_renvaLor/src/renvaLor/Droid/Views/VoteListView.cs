@@ -163,7 +163,10 @@ namespace renvaLor.Droid.Views
             Helper.CalcThumbSizes(2);
 
             TableView.BackgroundColor = UIColor.Clear;
+            var oldSource = TableView.DataSource as PhotoTableViewDataSource;
             TableView.DataSource = new PhotoTableViewDataSource(Model, Controller.ListType, this, Controller.MenuGroup, Controller.ContestID);
+            if (oldSource != null)
+                oldSource.Clear();
             TableView.ReloadData();
 
             TableView.OnRefreshComplete();
