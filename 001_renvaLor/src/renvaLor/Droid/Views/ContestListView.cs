@@ -394,8 +394,7 @@ namespace renvaLor.Droid.Views
 					}
 					if	(databaseDeleted  &&  ret != "")
 					{
-						Thread.Sleep (2000);
-						Helper.RestartApp("ContestListView.RefreshDataFromServer");
+						new Handler(Looper.MainLooper).PostDelayed(() => Helper.RestartApp("ContestListView.RefreshDataFromServer"), 2000);
 						return;
 					}
 					this.Rebuild();

@@ -182,8 +182,7 @@ namespace renvaLor.Droid.Views
                     new UIAlertView("", ret, null, "OK", null).Show(this);
                     if (databaseDeleted)
                     {
-                        System.Threading.Thread.Sleep(3000);
-                        Helper.RestartApp("LoginView-databasedeleted");
+                        new Handler(Looper.MainLooper).PostDelayed(() => Helper.RestartApp("LoginView-databasedeleted"), 3000);
                     }
                     return;
                 }
