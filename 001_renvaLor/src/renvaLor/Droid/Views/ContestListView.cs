@@ -793,7 +793,8 @@ namespace renvaLor.Droid.Views
             {
                 txtSearch.ResignFirstResponder("input_method");
                 txtSearch.ClearFocus();
-                this.StartSearch();
+                if (e.Event.Action == KeyEventActions.Down)
+                    this.StartSearch();
                 e.Handled = true;
                 return;
             }
