@@ -1267,6 +1267,7 @@ namespace renvaLor.Droid.Views
                 catch (Exception e)
                 {
                     Utility.AddToTextLog("EnsureContestList failed: " + e.Message);
+                    ret = Translations.MSG("connection_error");
                 }
 
                 this.InvokeOnMainThread(new Action(() =>
