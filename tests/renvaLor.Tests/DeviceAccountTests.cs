@@ -5,7 +5,7 @@ using Xunit;
 
 namespace renvaLor.Tests
 {
-	// Jobs 1-5 on the device: sign-up, log-in, Facebook sign-in, the contest lists, a new contest and its invites.
+	// On the device: sign-up, log-in, Facebook sign-in, the contest lists, a new contest and its invites.
 	public class DeviceAccountTests
 	{
 		static Store Store { get { return ServerJobsTests.Server.Store; } }

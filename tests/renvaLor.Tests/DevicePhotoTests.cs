@@ -12,7 +12,7 @@ using Xunit;
 
 namespace renvaLor.Tests
 {
-	// Issue 7, jobs 6-9: the photo screens on the device, each test against its own server stand-in (a contest list of its own).
+	// The photo screens on the device, each test against its own server stand-in (a contest list of its own).
 	public class DevicePhotoTests
 	{
 		// A valid 2x2 PNG.

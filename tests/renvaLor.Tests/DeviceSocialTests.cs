@@ -10,7 +10,7 @@ using Xunit;
 
 namespace renvaLor.Tests
 {
-	// Issue 7, jobs 10-16: profiles, feed, search, settings, ranking, push messages and links on the device.
+	// Profiles, feed, search, settings, ranking, push messages and links on the device.
 	// Other members and their data are made through BLService before the app starts; the last member made is the one the app resumes.
 	public class DeviceSocialTests
 	{
