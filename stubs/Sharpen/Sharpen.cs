@@ -1,5 +1,5 @@
 // Stand-in for the two classes of the Sharpen Java-compatibility library that the Sharpen
-// streams in 003_MeltaTor/src/MeltaTor.cs build on; only what those streams call.
+// streams in MeltaTor/MeltaTor.cs build on; only what those streams call.
 using System;
 using System.IO;
 

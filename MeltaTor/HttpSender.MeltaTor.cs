@@ -1,5 +1,5 @@
 // HttpSender's links the MeltaTor Android layer reads (MeltaTor only); its downloads and the links
-// bucketLink, destination and translations come from 002_renvaLor/src/HttpSender.renvaLor.cs.
+// bucketLink, destination and translations come from renvaLor/HttpSender.renvaLor.cs.
 // Every link is on ServerUrl, as there.
 namespace MeltaTor
 {
