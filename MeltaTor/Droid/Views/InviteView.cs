@@ -428,8 +428,9 @@ namespace MeltaTor.Droid.Views
 			// cannot be chosen. The check repeats on every resume, so a token that expired while
 			// the app was away is caught.
 			// A contest invite has no tabs, so there is nothing to switch.
-			if (Menu1 == null) {
-			} else if (!hasFacebook) {
+			if (Menu1 == null)
+				return;
+			if (!hasFacebook) {
 				SelectEmailTab();
 				Menu1.Enabled = false;
 			} else {
