@@ -155,7 +155,7 @@ namespace renvaLor.Droid.Views
 							if (queue_retry.Count>0){
 								ImageThreadParameters param=queue_retry.Dequeue();
 								// The retry is dropped when its cell now shows a different contest.
-								UIContestTableCell cell=(param==null || param.view3==null) ? null : ((Android.Views.View)param.view3).Parent as UIContestTableCell;
+								UIContestTableCell cell=(param==null || param.view3==null) ? null : param.view3.Parent as UIContestTableCell;
 								if (cell!=null && cell.c==param.contest){
 									AsycPhotoLoad(param);
 								}
