@@ -77,8 +77,8 @@ namespace renvaLor.Droid.Views
                 {
                     layout = new UIView(context);
                     layout.SetPadding(0, 10, 10, 10);
-                    // Storing the button on the activity lets OnCreate enable or disable it, but
-                    // only once this view has been built.
+                    // Saving is allowed only for a login whose RegionID is positive. The button
+                    // is built here, after OnCreate, so this is where it is enabled or disabled.
                     parentActivity.btnSave = Helper.BuildCamorkaOrangeButton(new System.Drawing.RectangleF(170, 0, 120, 47));
                     parentActivity.btnSave.SetTitle(Translations.MSG("save"), UIControlState.Normal);
                     parentActivity.btnSave.SetTitleColor(Helper.LightGrayTextColor, UIControlState.Disabled);
@@ -138,12 +138,6 @@ namespace renvaLor.Droid.Views
             {
                 waitView = Helper.BuildWaitView(new System.Drawing.RectangleF(0, 0, 320, UIView.ScreenH));
                 this.View.AddSubview(waitView);
-            }
-
-            if (btnSave != null)
-            {
-                // Saving is allowed only for a login whose RegionID is positive.
-                btnSave.Enabled = Model.loginData.RegionID > 0;
             }
 
             changeProfileElement.Model = Model;
