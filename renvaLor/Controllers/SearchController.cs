@@ -22,11 +22,11 @@ namespace renvaLor.Controllers
 		public override string Load (Dictionary<string, string> parameters) 
 		{
 			string searchText = "";
-			// The search text arrives Base64 encoded and is decoded with the platform default
-			// encoding.
+			// The search text arrives Base64 encoded, with '_' and '-' for '/' and '+', and is
+			// decoded with the platform default encoding.
 			if (parameters["Search"] != null)
 			{
-				searchText = Encoding.Default.GetString(Convert.FromBase64String(parameters["Search"]));
+				searchText = Encoding.Default.GetString(Convert.FromBase64String(parameters["Search"].Replace('_', '/').Replace('-', '+')));
 			}
 
 			// Results are reused only when the text is unchanged and under fifteen minutes old; a

@@ -44,11 +44,9 @@ namespace MonoCross.Navigation
 		{
 			Pattern = pattern;
 			Controller = controller;
-			// {Name} takes the whole text of one segment; the last one also takes the rest of the url,
-			// so Base64 text ('+', '/', '=') passes.
+			// {Name} takes the whole text of one segment.
 			string body = Regex.Escape(pattern).Replace(@"\{", "{");
-			int last = pattern.EndsWith("}") ? body.LastIndexOf('{') : -1;
-			regex = new Regex("^" + Regex.Replace(body, @"{(\w+)}", m => "(?<" + m.Groups[1].Value + ">" + (m.Index == last ? ".+" : "[^/]+") + ")") + "$");
+			regex = new Regex("^" + Regex.Replace(body, @"{(\w+)}", m => "(?<" + m.Groups[1].Value + ">[^/]+)") + "$");
 		}
 		public string Pattern { get; private set; }
 		public IMXController Controller { get; private set; }

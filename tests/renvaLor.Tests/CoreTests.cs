@@ -48,10 +48,10 @@ namespace renvaLor.Tests
 			MXContainer.Navigate(null, "", new Dictionary<string, string> { { "startupcode", "abc" } });
 			Assert.Equal("abc", Assert.IsType<SplashController>(container.Controller).StartupCode);
 
-			// The search text travels Base64-encoded ('+', '/' and '='). Nobody is signed in, so the
-			// search itself fails, after the controller has taken the decoded text.
+			// The search text travels Base64-encoded, '-' and '_' standing for '+' and '/'. Nobody is
+			// signed in, so the search itself fails, after the controller has taken the decoded text.
 			BLService.login = null;
-			Assert.ThrowsAny<Exception>(() => MXContainer.Navigate(null, "search/d2hvPz8+IGRvZ3M/Pg=="));
+			Assert.ThrowsAny<Exception>(() => MXContainer.Navigate(null, "search/d2hvPz8-IGRvZ3M_Pg=="));
 			var search = (SearchController)container.App.NavigationMap.Find(n => n.Pattern == "search/{Search}").Controller;
 			Assert.Equal("who??> dogs?>", search.Model.SearchText);
 		}

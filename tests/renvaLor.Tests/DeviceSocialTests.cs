@@ -137,7 +137,8 @@ namespace renvaLor.Tests
 		[Fact]
 		public void SearchFindsMembersAndContestsAndOpensThem()
 		{
-			string name = Unique("Zed");
+			// The name's Base64 holds a '/'.
+			string name = Unique("Zoë");
 			Member(name);
 			ContestWithPhoto(name + " pier");
 			Member(Unique("Carol"));

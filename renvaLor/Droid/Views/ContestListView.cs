@@ -831,11 +831,12 @@ namespace renvaLor.Droid.Views
 		
 		/// <summary>
 		/// The term is Base64-encoded so that characters such as "/" cannot split the navigation
-		/// URI. The encoding uses the platform's default encoding for the bytes.
+		/// URI, and Base64's own "/" and "+" become "_" and "-". The encoding uses the platform's
+		/// default encoding for the bytes.
 		/// </summary>
 		public	void	RunSearch(object search)
 		{
-			string	uri = "search/" + Convert.ToBase64String(Encoding.Default.GetBytes(search.ToString()));
+			string	uri = "search/" + Convert.ToBase64String(Encoding.Default.GetBytes(search.ToString())).Replace('/', '_').Replace('+', '-');
 			this.Navigate(uri);
 		}
 		

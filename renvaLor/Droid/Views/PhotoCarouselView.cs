@@ -1062,8 +1062,8 @@ namespace renvaLor.Droid.Views
 		public void RunSearch(object search)
 		{
 			// The search term is Base64-encoded so slashes or other separators in it cannot break
-			// the route segments.
-			string entry = "search/" + System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(search.ToString()));
+			// the route segments; Base64's own '/' and '+' become '_' and '-'.
+			string entry = "search/" + System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(search.ToString())).Replace('/', '_').Replace('+', '-');
 			this.Navigate(entry);
 			searchStarting = false;
 		}

@@ -784,8 +784,9 @@ namespace renvaLor.Droid.Views
         public void RunSearch(object search)
         {
             // The search text is Base64-encoded so that slashes or spaces in it cannot break the
-            // navigation path.
-            String setPath = "search/" + Convert.ToBase64String(Encoding.Default.GetBytes(search.ToString()));
+            // navigation path; Base64's own '/' and '+' become '_' and '-' (SearchController turns
+            // them back).
+            String setPath = "search/" + Convert.ToBase64String(Encoding.Default.GetBytes(search.ToString())).Replace('/', '_').Replace('+', '-');
             Navigate(setPath);
             searchStarting = false;
         }
