@@ -469,15 +469,15 @@ namespace MeltaTor
           // Keys are built as lang + "_" + lookup. The lookup is case sensitive, so "Cancel" and
           // "Canceled" are separate keys, and a lookup containing a space, such as "invite_request
           // cancelled", must be passed exactly as written.
-          object o = translations[lang + "_" + lookup];
+          // A language without the key gets the English text; keys registered with only the
+          // Estonian and English overload give English for every other language.
+          object o = translations[lang + "_" + lookup] ?? translations["en_" + lookup];
           if (o != null)
           {
               return o.ToString();
           }
           // An unknown key returns "missing: <lang>_<lookup>" instead of null or an exception, so
-          // the text shows up visibly on screen. Keys registered with only the Estonian and
-          // English overload give this result for every other language, for example "missing:
-          // de_menu_play".
+          // the text shows up visibly on screen.
           return "missing: " + lang + "_" + lookup;
         }
 

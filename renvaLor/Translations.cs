@@ -328,9 +328,8 @@ namespace renvaLor
 			Add ("invite_sendinvite1","Suche Freunde aus Facebook","Search friends from Facebook","Buscar amigos de Facebook","Otsi Facebookist","Etsi Fesarista","Rechercher des amis de Facebook","Cerca amici su Facebook","Ieškoti draugų iš Facebook","Meklēt draugus no Facebook","Поиск друзей из Facebook","Sök vänner från Facebook");
 			
 			// From here on, rows carry four texts in the order et, en, fi, ru, so "alle" is the
-			// Finnish text. This key exists only in those four languages. MakeTimeLeftString puts
-			// it inside its sentence, so for the other seven codes the sentence contains the
-			// "missing: " marker instead.
+			// Finnish text. This key exists only in those four languages; MSG gives the other seven
+			// codes the English text.
 			Add ("lessthan","vähem kui","less than","alle","меньше");
 			Add ("invite_request_cancelled","Katkestati.","Canceled.","Canceled.","Canceled.");
 			
@@ -339,7 +338,7 @@ namespace renvaLor
 		
 		
 			// Four-text rows again, in the order et, en, fi, ru. A lookup in de, es, fr, it, lt,
-			// lv or sv returns the "missing: " marker.
+			// lv or sv returns the English text.
 			Add ("profile_powerlike_info1","Iga powerlike võrdub 3 tavalise häälega. Powerlike-sid saad juurde kui:","Every powerlike equals 3 ordinary likes. You can earn more powerlikes by:","Jokainen powerlike vastaa 3 tavallista like. Voit ansaita enemmän powerlikejä kun: ","Каждый Powerлайк равен 3 обычным лайкам  Ты получишь больше Powerлайков если :");
 			Add ("profile_powerlike_info2","- kutsud oma Facebooki sõbrad Evdavanga liituma. 5 Powerlike'i iga liitunud sõbra eest!","- inviting your Facebook friends to join Evdavan (5 Powerlikes per each join)"," - kutsumalla Facebook ystäviä liittymään Evdavanan (5 Powerlike jokaiselta liittyjältä)","- пригласить друзей в Evdavan (5 Powerлайков за одну регистрацию)");
 			Add ("profile_powerlike_info3","- korraldad konkursi, kuhu riputatakse üles rohkem kui 25 fotot!","- arranging contest that have more than 25 entries"," - järjestämällä kilpailun, mihin ladataan yli 25 kuvaa","- организация конкурса, где участвует больше 25 фотографий");
@@ -1630,8 +1629,8 @@ namespace renvaLor
 		/// <summary>
 		/// Two-text row, Estonian first, then English. C# picks the overload from the number of
 		/// arguments alone, so a row with two texts fills only the et_ and en_ keys. The legal text
-		/// row is added this way. That key therefore exists for et and en only, and MSG returns its
-		/// "missing: " marker for fi, ru and every other code.
+		/// row is added this way. That key therefore exists for et and en only, and MSG returns the
+		/// English text for fi, ru and every other code.
 		/// </summary>
 		private static void Add(string lookup, string textET, string textEN) {
 			if (translations == null) {
@@ -1809,8 +1808,9 @@ namespace renvaLor
 		}
 		
 		/// <summary>
-		/// Returns the text for one lookup in one language. It never returns null: a lookup that
-		/// has no entry yields a visible marker string rather than an exception in the UI.
+		/// Returns the text for one lookup in one language, or its English text when the language
+		/// has none. It never returns null: a lookup that has no entry in either yields a visible
+		/// marker string rather than an exception in the UI.
 		/// </summary>
 		public static string MSG(string lookup, string lang) {
 			// The first lookup builds the whole table. Only a null table triggers the build, so
@@ -1821,12 +1821,10 @@ namespace renvaLor
 			// Concatenation turns a null lang into an empty string, giving the key "_" followed by
 			// the lookup. Hashtable's indexer returns null for a key it does not hold rather than
 			// throwing.
-			object obj = translations[lang + "_" + lookup];
+			object obj = translations[lang + "_" + lookup] ?? translations["en_" + lookup];
 			if (obj != null) {
 				return obj.ToString();
 			} else {
-				// For example, MSG("lessthan", "de") returns "missing: de_lessthan", because that
-				// lookup is defined only for et, en, fi and ru.
 				return "missing: " + lang + "_" + lookup;
 			}
 		}

@@ -76,5 +76,22 @@ namespace renvaLor.Tests
 			Assert.Equal(5, read.Entries);
 			Assert.Equal("fb1", read.FacebookID);
 		}
+
+		// A text that a language lacks is shown in English: the terms of service in Finnish, "less than" in German.
+		[Fact]
+		public void TextsALanguageLacksAreShownInEnglish()
+		{
+			Assert.Equal(Translations.MSG("legaltext", "en"), Translations.MSG("legaltext", "fi"));
+			string lang = BLService.lang;
+			BLService.lang = "de";
+			try
+			{
+				Assert.Equal("less than 2 Tage übrig", Translations.MakeTimeLeftString(TimeSpan.FromHours(30)));
+			}
+			finally
+			{
+				BLService.lang = lang;
+			}
+		}
 	}
 }
