@@ -130,7 +130,7 @@ namespace MeltaTor
 		public static string UpdateAllData(string linkcode, int ensure_contestID, string location)
 		{
 			try {
-				lock (login)
+				lock ((object)login ?? typeof(BLService))
 				{
 					Utility.AddToTextLog("UpdateAllData");
 					var http = new HttpSender();
@@ -226,7 +226,7 @@ namespace MeltaTor
 				}
 
 			try {
-				lock (login)
+				lock ((object)login ?? typeof(BLService))
 				{
 					Utility.AddToTextLog("UpdateRegion");
 					var http = new HttpSender();

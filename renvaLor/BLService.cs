@@ -221,7 +221,7 @@ namespace renvaLor
             deleteDatabaseOnError = false;
             try
             {
-                lock (login)
+                lock ((object)login ?? typeof(BLService))
                 {
                     Utility.AddToTextLog("UpdateAllData");
                     HttpSender http = new HttpSender();
@@ -287,7 +287,7 @@ namespace renvaLor
 
             try
             {
-                lock (login)
+                lock ((object)login ?? typeof(BLService))
                 {
                     Utility.AddToTextLog("UpdateRegion");
                     HttpSender http = new HttpSender();

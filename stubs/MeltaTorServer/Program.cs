@@ -149,6 +149,9 @@ namespace MeltaTorServer
 					Account created = NewAccount(p[0], "", p[1], language);
 					created.FullName = p[2]; created.CountryID = Int(p, 3); created.RegionID = Int(p, 4);
 					return "";
+				// Regions are served without an account too (the app asks as account 0 when nobody is signed in).
+				case "getregions":
+					return "\u0001" + Tables + "DELETE FROM P_Region WHERE CountryID=" + Int(p, 0) + "\u0002" + Regions(Int(p, 0));
 			}
 			if (me == null) return Error("Unknown account");
 			switch (code)
@@ -164,8 +167,6 @@ namespace MeltaTorServer
 						if (tool == 3) me.Tools3 = Math.Max(0, me.Tools3 - 1);
 					}
 					return "\u0001" + FullDump(me);
-				case "getregions":
-					return "\u0001" + Tables + "DELETE FROM P_Region WHERE CountryID=" + Int(p, 0) + "\u0002" + Regions(Int(p, 0));
 				case "accepteula":
 					me.AcceptedEULA = Date(DateTime.UtcNow);
 					return "";

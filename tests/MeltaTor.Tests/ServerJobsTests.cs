@@ -150,6 +150,10 @@ namespace MeltaTor.Tests
 		[Fact]
 		public void SettingsSaveTheRegion()
 		{
+			// Regions load with nobody signed in too.
+			BLService.ClearLogin();
+			Assert.Equal("", BLService.ValidateConnectionAndSetupDatabase("", "", "", "", ""));
+			Assert.Equal("", BLService.UpdateRegion(1, "59.44|24.75"));
 			SignUp("Ann");
 			var settings = new SettingsController();
 			settings.Load(null);
