@@ -472,9 +472,8 @@ namespace MeltaTor.Controllers
         /// </summary>
         public void GameOver()
         {
-            // SoundPlayer is called here without the null check that StartSound has.
             if(!GameOverProcessed)
-               SoundPlayer(GameSoundEnum.gameover);
+               StartSound(GameSoundEnum.gameover);
                
             GameOverProcessed = true;
         }
@@ -973,7 +972,7 @@ namespace MeltaTor.Controllers
 
         /// <summary>
         /// Handles a tap. The first tap selects a still ball. Tapping it again deselects it.
-        /// Tapping another ball moves the selection to it. Tapping an empty tile moves the ball
+        /// Tapping another still ball moves the selection to it. Tapping an empty tile moves the ball
         /// there when a path exists; otherwise the tile plays a cannot-move effect.
         /// </summary>
         public void RegisterClick(int x, int y)
@@ -1002,7 +1001,7 @@ namespace MeltaTor.Controllers
                         Model.Board [x, y].Proc = 0;
                         Model.Board [x, y].Inv = true;
                         AX = -1;
-                    } else if (Model.Board [x, y].Ball != 0)
+                    } else if ((Model.Board [x, y].Ball != 0) && (Model.Board [x, y].Proc == 0))
                     {
                         Model.Board [AX, AY].Proc = 0;
                         Model.Board [AX, AY].Inv = true;
@@ -1389,7 +1388,9 @@ namespace MeltaTor.Controllers
             {
                 for (int y = 0; y < Model.BYSize; y++)
                 {   
-                    if (IsToolTile(tool, xb, yb, x, y))
+                    // A ball already marked by a line found from an earlier tile is not checked
+                    // again, or that line would be scored once for each of its tool tiles.
+                    if (IsToolTile(tool, xb, yb, x, y) && Model.Board [x, y].Proc != proc_destruct_start)
                         RemoveLines(x, y);
                 }
             }

@@ -117,9 +117,45 @@ namespace MeltaTor.Tests
 		}
 
 		[Fact]
-		public void FullBoardEndsTheGame()
+		public void BallStillAppearingIsNotSelectedAndChecksItsLine()
+		{
+			var c = Empty(NewGame());
+			for (int x = 0; x < 5; x++)
+				c.Model.Board[x, 0].Ball = 1;
+			c.Model.Board[4, 0].Proc = GameController.proc_create_start;
+			c.Model.Board[8, 8].Ball = 2;
+
+			c.RegisterClick(8, 8);
+			c.RegisterClick(4, 0);
+			Tick(c);
+
+			Assert.Equal(160, c.Model.Score);
+		}
+
+		[Fact]
+		public void RecolouredLineIsScoredOnceHoweverManyToolTilesItCovers()
+		{
+			var c = Empty(NewGame());
+			for (int x = 0; x < 4; x++)
+				c.Model.Board[x, 0].Ball = 2;
+			c.Model.Board[4, 0].Ball = 1;
+			c.Model.Board[8, 8].Ball = 2;
+
+			c.ApplyTool(GameController.DragModeEnum.Bomb, 0, 0, 1);
+			Tick(c);
+
+			Assert.Equal(160, c.Model.Score);
+			Assert.Equal(new[] { 2 }, c.Model.Board.Cast<Tile>().Select(t => t.Ball).Where(b => b > 0));
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void FullBoardEndsTheGame(bool withSound)
 		{
 			var c = NewGame();
+			if (!withSound)
+				c.SoundPlayer = null;
 			// No two neighbours share a colour, so no line can form.
 			for (int x = 0; x < 9; x++)
 				for (int y = 0; y < 9; y++)
@@ -131,7 +167,7 @@ namespace MeltaTor.Tests
 			Tick(c);
 
 			Assert.True(c.Model.GameOver);
-			Assert.Single(sounds, s => s == GameController.GameSoundEnum.gameover);
+			Assert.Equal(withSound ? 1 : 0, sounds.Count(s => s == GameController.GameSoundEnum.gameover));
 		}
 
 		[Fact]
