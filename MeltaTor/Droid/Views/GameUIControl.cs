@@ -334,6 +334,7 @@ namespace MeltaTor.Droid.Views
 		protected override void DestroyFrameBuffer ()
 		{
 			Utility.AddToTextLog("*********** DestroyFrameBuffer");
+			base.DestroyFrameBuffer ();
 		}
 
 		protected void InitGLContext()

@@ -542,7 +542,14 @@ namespace MeltaTor.Droid.Views
 						waitView.Hidden = false;
 						waitView.StartAnimating();
 					});
-					Controller.RefreshChallengeData();
+					try {
+						Controller.RefreshChallengeData();
+					} catch {
+						this.InvokeOnMainThread(()=>{
+							UIAlertView v = new UIAlertView("",Translations.MSG("connection_error"),null,Translations.MSG("OK"));
+							v.Show(this);
+						});
+					}
 					InvokeOnMainThread(()=>{
 						if(Model.GameType == GameType.Challenge) {
 							infoBoard.Hidden = false;
@@ -718,13 +725,15 @@ namespace MeltaTor.Droid.Views
 				infoBoard.Hidden = true;	
 			}
 			
+			// The thread keeps the view it was started for: OnPause may drop gameView meanwhile.
+			GameUIControl loading = gameView;
 			ThreadStart tsLoadBitmaps = () => {
-				gameView.LoadBitmaps();
+				loading.LoadBitmaps();
 				InvokeOnMainThread(()=>{
 					try{
 						waitView.Hidden = true;
 						waitView.StopAnimating();
-						this.gameView.Visibility = ViewStates.Visible;
+						loading.Visibility = ViewStates.Visible;
 					} catch {}
 				});
 			};
